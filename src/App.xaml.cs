@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace DRAVOBEX
+{
+    public partial class App : Application
+    {
+    }
+}
