@@ -37,7 +37,7 @@ namespace DRAVOBEX
             {
                 // Errors are shown, not thrown, so callers cannot tell whether the entry was
                 // written.
-                Message.Msg(ex.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -64,7 +64,7 @@ namespace DRAVOBEX
             }
             catch (Exception ex)
             {
-                Message.Msg(ex.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {

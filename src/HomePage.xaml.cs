@@ -97,14 +97,14 @@ namespace DRAVOBEX
                             FileInfo File = Files[i];
                             File.CopyTo(Path.Combine(DestinationDirectory.ToString() + "\\Your Backup Files\\Photos", File.Name), true);
                         }
-                        Message.Msg("Backup completed successfully\nKeep these backup files for future use");
+                        MainWindow.Msg("Backup completed successfully\nKeep these backup files for future use");
                     }
                 }
                 DatabaseHistory.AddDatabaseHistory("Created Backup");
             }
             catch (Exception error)
             {
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -149,13 +149,13 @@ namespace DRAVOBEX
                         }
 
                         DatabaseHistory.AddDatabaseHistory("Restored Data");
-                        Message.Msg("Database restore completed successfully");
+                        MainWindow.Msg("Database restore completed successfully");
                     }
                 }
             }
             catch (Exception error)
             {
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             { }
@@ -217,7 +217,7 @@ namespace DRAVOBEX
             }
             catch (Exception error)
             {
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -249,7 +249,7 @@ namespace DRAVOBEX
                 }
                 catch (Exception)
                 {
-                    Message.Msg("USER NAME ALREADY EXISTS");
+                    MainWindow.Msg("USER NAME ALREADY EXISTS");
                     UserNameTextBox.Clear();
                     PassWordTextBox.Clear();
                     AccountTypeComboBox.Text = "";
@@ -288,7 +288,7 @@ namespace DRAVOBEX
                 }
                 catch (Exception error)
                 {
-                    Message.Msg(error.Message);
+                    MainWindow.Msg(error.Message);
                 }
                 finally
                 {
@@ -341,7 +341,7 @@ namespace DRAVOBEX
             }
             catch (Exception error)
             {
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -377,7 +377,7 @@ namespace DRAVOBEX
             catch (Exception error)
             {
 
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -400,7 +400,7 @@ namespace DRAVOBEX
                 string StudentID;
                 if (StudentIdTextBox.Text == "")
                 {
-                    Message.Msg("STUDENT ID CAN NOT BE EMPTY");
+                    MainWindow.Msg("STUDENT ID CAN NOT BE EMPTY");
                     return;
                 }
                 else
@@ -411,7 +411,7 @@ namespace DRAVOBEX
                 string StudentName;
                 if (StudentNameTextBox.Text == "")
                 {
-                    Message.Msg("STUDENT'S NAME CAN NOT BE EMPTY");
+                    MainWindow.Msg("STUDENT'S NAME CAN NOT BE EMPTY");
                     return;
                 }
                 else
@@ -457,7 +457,7 @@ namespace DRAVOBEX
                         Command.Parameters.AddWithValue("@Id", StudentID);
                         if (StudentID == Command.ExecuteScalar().ToString())
                         {
-                            Message.Msg("THIS STUDENT ID ALREADY EXISTS");
+                            MainWindow.Msg("THIS STUDENT ID ALREADY EXISTS");
                             return;
                         }
                     }
@@ -531,11 +531,11 @@ namespace DRAVOBEX
 
                 if (error.Message.Contains("A duplicate value"))
                 {
-                    Message.Msg("THIS STUDENT ID ALREADY EXISTS");
+                    MainWindow.Msg("THIS STUDENT ID ALREADY EXISTS");
                     return;
                 }
 
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -557,7 +557,7 @@ namespace DRAVOBEX
                 //////////////
                 if (SelectedStudent == null)
                 {
-                    Message.Msg("SELECT RECORD FROM THE LIST THEN CLICK EDIT");
+                    MainWindow.Msg("SELECT RECORD FROM THE LIST THEN CLICK EDIT");
                     return;
                 }
                 // id
@@ -609,7 +609,7 @@ namespace DRAVOBEX
             {
                 if (SelectedStudent == null)
                 {
-                    Message.Msg("SELECT RECORD FROM THE LIST THEN CLICK DELETE");
+                    MainWindow.Msg("SELECT RECORD FROM THE LIST THEN CLICK DELETE");
                     return;
                 }
 
@@ -648,7 +648,7 @@ namespace DRAVOBEX
             }
             catch (Exception error)
             {
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -853,7 +853,7 @@ namespace DRAVOBEX
             catch (Exception error)
             {
 
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -875,7 +875,7 @@ namespace DRAVOBEX
                 string TeacherID;
                 if (TeacherIdTextBox.Text == "")
                 {
-                    Message.Msg("TEACHER ID CAN NOT BE EMPTY");
+                    MainWindow.Msg("TEACHER ID CAN NOT BE EMPTY");
                     return;
                 }
                 else
@@ -886,7 +886,7 @@ namespace DRAVOBEX
                 string TeacherName;
                 if (TeacherNameTextBox.Text == "")
                 {
-                    Message.Msg("TEACHER'S NAME CAN NOT BE EMPTY");
+                    MainWindow.Msg("TEACHER'S NAME CAN NOT BE EMPTY");
                     return;
                 }
                 else
@@ -932,7 +932,7 @@ namespace DRAVOBEX
                         Command.Parameters.AddWithValue("@Id", TeacherID);
                         if (TeacherID == Command.ExecuteScalar().ToString())
                         {
-                            Message.Msg("THIS TEACHER ID ALREADY EXISTS");
+                            MainWindow.Msg("THIS TEACHER ID ALREADY EXISTS");
                             return;
                         }
                     }
@@ -1006,10 +1006,10 @@ namespace DRAVOBEX
 
                 if (error.Message.Contains("A duplicate value"))
                 {
-                    Message.Msg("THIS TEACHER ID ALREADY EXISTS");
+                    MainWindow.Msg("THIS TEACHER ID ALREADY EXISTS");
                     return;
                 }
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -1031,7 +1031,7 @@ namespace DRAVOBEX
 
                 if (SelectedTeacher == null)
                 {
-                    Message.Msg("SELECT RECORD FROM THE LIST THEN CLICK EDIT");
+                    MainWindow.Msg("SELECT RECORD FROM THE LIST THEN CLICK EDIT");
                     return;
                 }
                 // id
@@ -1083,7 +1083,7 @@ namespace DRAVOBEX
             {
                 if (SelectedTeacher == null)
                 {
-                    Message.Msg("SELECT RECORD FROM THE LIST THEN CLICK DELETE");
+                    MainWindow.Msg("SELECT RECORD FROM THE LIST THEN CLICK DELETE");
                     return;
                 }
 
@@ -1124,7 +1124,7 @@ namespace DRAVOBEX
             }
             catch (Exception error)
             {
-                Message.Msg(error.Message);
+                MainWindow.Msg(error.Message);
             }
             finally
             {

@@ -88,7 +88,7 @@ namespace DRAVOBEX
             }
             catch (Exception ex)
             {
-                Message.Msg(ex.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
