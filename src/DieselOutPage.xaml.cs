@@ -228,9 +228,8 @@ namespace DRAVOBEX
 
                 // Balance is everything received minus everything already issued minus this entry.
                 // Example: 1000 received, 600 issued, 450 entered gives -50, which is refused. In
-                // edit mode the edited row's old litres are still inside TotalOut, so the new
-                // figure is added on top of them.
-                float Balance = TotalReceived - (TotalOut + LitresOut);
+                // edit mode the edited row's old litres are inside TotalOut, so they are left out.
+                float Balance = TotalReceived - (TotalOut - (this.EditDieselOut ? this.OldLitresOut : 0) + LitresOut);
                 if (Balance < 0)
                 {
 

@@ -208,9 +208,9 @@ namespace DRAVOBEX
                 #region "Check if the record is NOT existing in the Database when SAVE button is clicked"
                 if (EditDrivers == false)
                 {
-                    // A false result from AllertTrial stops the insert before any photo file is
-                    // copied.
-                    if (MainWindow.AllertTrial("DRIVERS") == false) { return; }
+                    // A true result from AllertTrial (the trial cap is reached) stops the insert
+                    // before any photo file is copied.
+                    if (MainWindow.AllertTrial("DRIVERS") == true) { return; }
 
                     CopyDriverPhotoToDataBase(DriverLicenceNumber);
 

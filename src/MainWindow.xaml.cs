@@ -226,12 +226,12 @@ namespace DRAVOBEX
                             
                         }
                         
+                        AddHistory("Created Backup");
                         Msg("Backup completed successfully\nKeep these backup files for future use");
                         
                     }
 
                 }
-                AddHistory("Created Backup");
                 
                
 

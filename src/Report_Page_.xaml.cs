@@ -1060,9 +1060,9 @@ namespace DRAVOBEX
         }
 
         /// <summary>
-        /// Builds a per-part stock summary in the SPARE_SUMMARY table, shows it, then empties that
-        /// table again. Only descriptions found in SPARE_IN get a row, so a part that appears only
-        /// in SPARE_OUT is not listed.
+        /// Empties the SPARE_SUMMARY table, builds a per-part stock summary in it and shows it; the
+        /// rows stay until the next summary, so Go can filter them. Only descriptions found in
+        /// SPARE_IN get a row, so a part that appears only in SPARE_OUT is not listed.
         /// </summary>
         public void ShowSpareSummaryReport()
         {
@@ -1070,6 +1070,9 @@ namespace DRAVOBEX
             {
                 Connection = new SqlCeConnection(ConnectionString);
                 Connection.Open();
+
+                Command = new SqlCeCommand("DELETE FROM  SPARE_SUMMARY", Connection);
+                Command.ExecuteNonQuery();
 
                 // There is one row per distinct Description, so each part is summed once however
                 // many receipts it has.
@@ -1145,12 +1148,6 @@ namespace DRAVOBEX
                 ReportViewer.ZoomMode = ZoomMode.Percent;
 
                 ReportViewer.RefreshReport();
-
-                // This runs after Fill, so the DataTable and the report keep their rows while the
-                // database table is left empty for the next summary run. If it ran before the
-                // Fill, the report would be empty.
-                Command = new SqlCeCommand("DELETE FROM  SPARE_SUMMARY", Connection);
-                Command.ExecuteNonQuery();
 
                 Connection.Close();
 

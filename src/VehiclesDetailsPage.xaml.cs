@@ -347,6 +347,8 @@ namespace DRAVOBEX {
                     Command.ExecuteNonQuery();
                 }
                 if (EditVehiclesDetails) {
+                    // Documents attached during an edit are named with the edited row's number.
+                    detailNumber = int.Parse(SelectedValue);
                     D1 = ReplaceDocument("D1", P1WasSpecified, "SUMATRA_TRUCK_" + detailNumber, P1);
                     D2 = ReplaceDocument("D2", P2WasSpecified, "SUMATRA_TRAILER_" + detailNumber, P2);
                     D3 = ReplaceDocument("D3", P3WasSpecified, "MOTOR_VEHICLE_TRUCK_" + detailNumber, P3);
@@ -357,9 +359,6 @@ namespace DRAVOBEX {
                     D9 = ReplaceDocument("D9", P9WasSpecified, "REGISTRATION_CARD_" + detailNumber, P9);
                     D10 = ReplaceDocument("D10", P10WasSpecified, "CALIBRATION_CHART_" + detailNumber, P10);
                     D11 = ReplaceDocument("D11", P11WasSpecified, "C32_" + detailNumber, P11);
-                    // The edit branch computes detailNumber as MAX plus one just like an insert,
-                    // so the file names it builds are based on the next free number, not on
-                    // SelectedValue.
                     Default = CopyDocumentToDataBase("SUMATRA_TRUCK_" + detailNumber, P1);
                     // Default.png is copied back from Data\Reports every time, so the placeholder
                     // image that CopyDocumentToDataBase returns on failure exists in the photos
