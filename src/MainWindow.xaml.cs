@@ -323,8 +323,7 @@ namespace DRAVOBEX
 
         private void HelpMenu_Click(object sender, RoutedEventArgs e)
         {
-
-
+            HomeFrame.Navigate(new HelpPage());
         }
 
         private void HomePage_Closing(object sender, CancelEventArgs e)
