@@ -359,7 +359,6 @@ namespace DRAVOBEX {
                     D9 = ReplaceDocument("D9", P9WasSpecified, "REGISTRATION_CARD_" + detailNumber, P9);
                     D10 = ReplaceDocument("D10", P10WasSpecified, "CALIBRATION_CHART_" + detailNumber, P10);
                     D11 = ReplaceDocument("D11", P11WasSpecified, "C32_" + detailNumber, P11);
-                    Default = CopyDocumentToDataBase("SUMATRA_TRUCK_" + detailNumber, P1);
                     // Default.png is copied back from Data\Reports every time, so the placeholder
                     // image that CopyDocumentToDataBase returns on failure exists in the photos
                     // folder.

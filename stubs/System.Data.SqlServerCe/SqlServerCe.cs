@@ -2,8 +2,9 @@
 // through Microsoft.Data.Sqlite. It holds only the members that the program calls, and keeps the
 // SQL Server Compact behaviour that its callers rely on: the database file must exist, Fill opens
 // and closes a closed connection, CAST(... AS MONEY) reads "$1,500.50" as 1500.5 and fails with a
-// message that contains "Expression", a duplicate key fails with "A duplicate value", and
-// INFORMATION_SCHEMA.COLUMNS lists a table's columns.
+// message that contains "Expression", a duplicate key fails with "A duplicate value",
+// INFORMATION_SCHEMA.COLUMNS lists a table's columns, Close() lets go of the file (no pooling), and
+// a float parameter is stored as typed (12.3f as 12.3, not 12.300000190734863).
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -35,7 +36,8 @@ namespace System.Data.SqlServerCe
             Inner = new SqliteConnection(new SqliteConnectionStringBuilder
             {
                 DataSource = dataSource,
-                Mode = SqliteOpenMode.ReadWrite
+                Mode = SqliteOpenMode.ReadWrite,
+                Pooling = false
             }.ToString());
         }
 
@@ -111,6 +113,14 @@ namespace System.Data.SqlServerCe
 
         internal T Run<T>(Func<T> execute)
         {
+            // A float is bound as the double of its shortest round-trip text, as a real column keeps it.
+            foreach (SqliteParameter parameter in Inner.Parameters)
+            {
+                if (parameter.Value is float)
+                {
+                    parameter.Value = double.Parse(((float)parameter.Value).ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                }
+            }
             try
             {
                 return execute();
