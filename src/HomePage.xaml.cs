@@ -27,8 +27,11 @@ namespace DRAVOBEX
         string ConnectionString = "Data Source=" + "DATA\\DATABASE\\SCHOOL_DATABASE.sdf" + ";PWD=YOUR_DATABASE_PASSWORD";
         string SelectedStudent = null;
         bool EditStudent = false;
+        // The Ids of the records that Edit loaded, which Save updates whatever row is picked since
+        string EditedStudent = null;
         string SelectedTeacher = null;
         bool EditTeacher = false;
+        string EditedTeacher = null;
         string PhotoFileNameToDataBase = null;
         bool NewPhotoWasSpecified = false;
         public static string PhotoFileNameFromDataBase = null;
@@ -97,10 +100,10 @@ namespace DRAVOBEX
                             FileInfo File = Files[i];
                             File.CopyTo(Path.Combine(DestinationDirectory.ToString() + "\\Your Backup Files\\Photos", File.Name), true);
                         }
+                        DatabaseHistory.AddDatabaseHistory("Created Backup");
                         MainWindow.Msg("Backup completed successfully\nKeep these backup files for future use");
                     }
                 }
-                DatabaseHistory.AddDatabaseHistory("Created Backup");
             }
             catch (Exception error)
             {
@@ -235,7 +238,8 @@ namespace DRAVOBEX
                     Connection.Open();
                     Command = new SqlCeCommand("INSERT INTO USERS_INFORMATION VALUES(@UserName,@PassWord,@AccountType,@CreatedBy,@CreatedOn)", Connection);
                     Command.Parameters.AddWithValue("@UserName", UserNameTextBox.Text.Trim());
-                    Command.Parameters.AddWithValue("@PassWord", PassWordTextBox.Password.Trim());
+                    // Only a salted hash of the password is stored.
+                    Command.Parameters.AddWithValue("@PassWord", LogInPage.HashPassword(PassWordTextBox.Password.Trim(), null));
                     Command.Parameters.AddWithValue("@AccountType", AccountTypeComboBox.Text.Trim());
                     Command.Parameters.AddWithValue("@CreatedBy", LogInPage.UserName ?? "");
                     Command.Parameters.AddWithValue("@CreatedOn", DateTime.Now.ToString());
@@ -247,9 +251,9 @@ namespace DRAVOBEX
                     LoadUserNames();
                     DatabaseHistory.AddDatabaseHistory("Created Account");
                 }
-                catch (Exception)
+                catch (Exception error)
                 {
-                    MainWindow.Msg("USER NAME ALREADY EXISTS");
+                    MainWindow.Msg(error.Message.Contains("A duplicate value") ? "USER NAME ALREADY EXISTS" : error.Message);
                     UserNameTextBox.Clear();
                     PassWordTextBox.Clear();
                     AccountTypeComboBox.Text = "";
@@ -327,16 +331,21 @@ namespace DRAVOBEX
                 //Count females teachers
                 Command = new SqlCeCommand("SELECT COUNT(*) FROM TEACHERS WHERE GENDER='FEMALE' ", Connection);
                 int IntFemaleTeachers = int.Parse(Command.ExecuteScalar().ToString());
+                //Totals count every record, also those saved with no gender
+                Command = new SqlCeCommand("SELECT COUNT(*) FROM STUDENTS", Connection);
+                int IntStudents = int.Parse(Command.ExecuteScalar().ToString());
+                Command = new SqlCeCommand("SELECT COUNT(*) FROM TEACHERS", Connection);
+                int IntTeachers = int.Parse(Command.ExecuteScalar().ToString());
 
                 //Teachers
                 MaleTeachersTextBlock.Text = "Male:" + IntMaleTeachers;
                 FemaleTeachersTextBlock.Text = "Female:" + IntFemaleTeachers;
-                TotalTeachersTextBlock.Text = "Total:" + (IntMaleTeachers + IntFemaleTeachers);
+                TotalTeachersTextBlock.Text = "Total:" + IntTeachers;
                 ///////////////////////////////////////////////////////////////////////
                 //Students
                 MaleStudentsTextBlock.Text = "Male:" + IntMaleStudents;
                 FemaleStudentsTextBlock.Text = "Female:" + IntFemaleStudents;
-                TotalStudentsTextBlock.Text = "Total:" + (IntMaleStudents + IntFemaleStudents);
+                TotalStudentsTextBlock.Text = "Total:" + IntStudents;
                 Connection.Close();
             }
             catch (Exception error)
@@ -477,17 +486,30 @@ namespace DRAVOBEX
                 }
                 if (EditStudent == true)
                 {
+                    // An Id that another student has is refused before any photo file is touched
+                    Command = new SqlCeCommand("SELECT COUNT(*) FROM STUDENTS WHERE Id=@Id AND Id<>@SelectedId", Connection);
+                    Command.Parameters.AddWithValue("@Id", StudentID);
+                    Command.Parameters.AddWithValue("@SelectedId", EditedStudent);
+                    if (int.Parse(Command.ExecuteScalar().ToString()) > 0)
+                    {
+                        MainWindow.Msg("THIS STUDENT ID ALREADY EXISTS");
+                        return;
+                    }
                     CopyPhotoToDataBase("STD" + StudentID.ToString());
-                    if (SelectedStudent != StudentID)
+                    if (EditedStudent != StudentID)
                     {
                         if (NewPhotoWasSpecified == false)
                         {
-                            File.Copy("DATA\\DATABASE\\PHOTOS\\STD" + SelectedStudent.ToString() + ".jpg", "DATA\\DATABASE\\PHOTOS\\STD" + StudentID.ToString() + ".jpg", true);
-                            File.Delete("DATA\\DATABASE\\PHOTOS\\STD" + SelectedStudent.ToString() + ".jpg");
+                            // A student saved without a photo has no file to move
+                            if (File.Exists("DATA\\DATABASE\\PHOTOS\\STD" + EditedStudent.ToString() + ".jpg"))
+                            {
+                                File.Copy("DATA\\DATABASE\\PHOTOS\\STD" + EditedStudent.ToString() + ".jpg", "DATA\\DATABASE\\PHOTOS\\STD" + StudentID.ToString() + ".jpg", true);
+                            }
+                            File.Delete("DATA\\DATABASE\\PHOTOS\\STD" + EditedStudent.ToString() + ".jpg");
                         }
                         else
                         {
-                            File.Delete("DATA\\DATABASE\\PHOTOS\\STD" + SelectedStudent.ToString() + ".jpg");
+                            File.Delete("DATA\\DATABASE\\PHOTOS\\STD" + EditedStudent.ToString() + ".jpg");
                         }
                     }
                     Command = new SqlCeCommand("UPDATE STUDENTS SET Id=@Id,Name=@Name,Gender=@Gender,Email=@Email,Phone=@Phone,PhotoName=@PhotoName" +
@@ -498,7 +520,7 @@ namespace DRAVOBEX
                     Command.Parameters.AddWithValue("@Email", StudentEmail);
                     Command.Parameters.AddWithValue("@Phone", StudentPhone);
                     Command.Parameters.AddWithValue("@PhotoName", PhotoFileNameToDataBase);
-                    Command.Parameters.AddWithValue("@SelectedId", SelectedStudent);
+                    Command.Parameters.AddWithValue("@SelectedId", EditedStudent);
                     Command.ExecuteNonQuery();
                 }
                 Connection.Close();
@@ -516,6 +538,7 @@ namespace DRAVOBEX
                 }
                 EditStudent = false;
                 SelectedStudent = null;
+                NewPhotoWasSpecified = false;
             }
             catch (Exception error)
             {
@@ -543,7 +566,6 @@ namespace DRAVOBEX
                 {
                     Connection.Close();
                 }
-                NewPhotoWasSpecified = false;
                 DisplaySummary();
             }
         }
@@ -587,11 +609,13 @@ namespace DRAVOBEX
                 StudentImage.Source = LoadPhotoFromDataBase(PhotoFileNameFromDataBase);
                 Connection.Close();
                 EditStudent = true;
+                EditedStudent = SelectedStudent;
             }
-            catch (Exception)
+            catch (Exception error)
             {
                 EditStudent = false;
                 SelectedStudent = null;
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -617,6 +641,9 @@ namespace DRAVOBEX
                 Alert.MessageTextBlock.Text = "Are you sure you want to delete this record ?";
                 if (Alert.ShowDialog() == true)
                 {
+                    // Only a confirmed delete ends an edit in progress
+                    EditStudent = false;
+                    EditTeacher = false;
                     Connection = new SqlCeConnection(ConnectionString);
                     Connection.Open();
 
@@ -656,8 +683,6 @@ namespace DRAVOBEX
                 {
                     Connection.Close();
                 }
-                EditStudent = false;
-                EditTeacher = false;
             }
         }
 
@@ -715,8 +740,10 @@ namespace DRAVOBEX
                     StudentsListView.DataContext = DSS;
                     Connection.Close();
                 }
-                catch (Exception)
+                catch (Exception error)
                 {
+                    Connection.Close();
+                    MainWindow.Msg(error.Message);
                     LoadStudents();
                 }
                 finally
@@ -789,6 +816,8 @@ namespace DRAVOBEX
             }
             catch (Exception)
             {
+                // Nothing is selected, so Edit and Delete have no record to act on
+                SelectedStudent = null;
             }
             finally
             {
@@ -952,18 +981,31 @@ namespace DRAVOBEX
                 }
                 if (EditTeacher == true)
                 {
+                    // An Id that another teacher has is refused before any photo file is touched
+                    Command = new SqlCeCommand("SELECT COUNT(*) FROM TEACHERS WHERE Id=@Id AND Id<>@SelectedId", Connection);
+                    Command.Parameters.AddWithValue("@Id", TeacherID);
+                    Command.Parameters.AddWithValue("@SelectedId", EditedTeacher);
+                    if (int.Parse(Command.ExecuteScalar().ToString()) > 0)
+                    {
+                        MainWindow.Msg("THIS TEACHER ID ALREADY EXISTS");
+                        return;
+                    }
                     CopyPhotoToDataBase("TEA" + TeacherID.ToString());
 
-                    if (SelectedTeacher != TeacherID)
+                    if (EditedTeacher != TeacherID)
                     {
                         if (NewPhotoWasSpecified == false)
                         {
-                            File.Copy("DATA\\DATABASE\\PHOTOS\\TEA" + SelectedTeacher.ToString() + ".jpg", "DATA\\DATABASE\\PHOTOS\\TEA" + TeacherID.ToString() + ".jpg", true);
-                            File.Delete("DATA\\DATABASE\\PHOTOS\\TEA" + SelectedTeacher.ToString() + ".jpg");
+                            // A teacher saved without a photo has no file to move
+                            if (File.Exists("DATA\\DATABASE\\PHOTOS\\TEA" + EditedTeacher.ToString() + ".jpg"))
+                            {
+                                File.Copy("DATA\\DATABASE\\PHOTOS\\TEA" + EditedTeacher.ToString() + ".jpg", "DATA\\DATABASE\\PHOTOS\\TEA" + TeacherID.ToString() + ".jpg", true);
+                            }
+                            File.Delete("DATA\\DATABASE\\PHOTOS\\TEA" + EditedTeacher.ToString() + ".jpg");
                         }
                         else
                         {
-                            File.Delete("DATA\\DATABASE\\PHOTOS\\TEA" + SelectedTeacher.ToString() + ".jpg");
+                            File.Delete("DATA\\DATABASE\\PHOTOS\\TEA" + EditedTeacher.ToString() + ".jpg");
                         }
                     }
                     Command = new SqlCeCommand("UPDATE TEACHERS SET Id=@Id,Name=@Name,Gender=@Gender,Email=@Email,Phone=@Phone,PhotoName=@PhotoName"
@@ -974,7 +1016,7 @@ namespace DRAVOBEX
                     Command.Parameters.AddWithValue("@Email", TeacherEmail);
                     Command.Parameters.AddWithValue("@Phone", TeacherPhone);
                     Command.Parameters.AddWithValue("@PhotoName", PhotoFileNameToDataBase);
-                    Command.Parameters.AddWithValue("@SelectedId", SelectedTeacher);
+                    Command.Parameters.AddWithValue("@SelectedId", EditedTeacher);
                     Command.ExecuteNonQuery();
                 }
                 Connection.Close();
@@ -991,6 +1033,7 @@ namespace DRAVOBEX
                 }
                 EditTeacher = false;
                 SelectedTeacher = null;
+                NewPhotoWasSpecified = false;
             }
             catch (Exception error)
             {
@@ -1017,7 +1060,6 @@ namespace DRAVOBEX
                 {
                     Connection.Close();
                 }
-                NewPhotoWasSpecified = false;
                 DisplaySummary();
             }
         }
@@ -1061,11 +1103,13 @@ namespace DRAVOBEX
                 TeacherImage.Source = LoadPhotoFromDataBase(PhotoFileNameFromDataBase);
                 Connection.Close();
                 EditTeacher = true;
+                EditedTeacher = SelectedTeacher;
             }
-            catch (Exception)
+            catch (Exception error)
             {
                 EditTeacher = false;
                 SelectedTeacher = null;
+                MainWindow.Msg(error.Message);
             }
             finally
             {
@@ -1091,6 +1135,9 @@ namespace DRAVOBEX
                 Alert.MessageTextBlock.Text = "Are you sure you want to delete this record ?";
                 if (Alert.ShowDialog() == true)
                 {
+                    // Only a confirmed delete ends an edit in progress
+                    EditStudent = false;
+                    EditTeacher = false;
                     Connection = new SqlCeConnection(ConnectionString);
                     Connection.Open();
 
@@ -1132,8 +1179,6 @@ namespace DRAVOBEX
                 {
                     Connection.Close();
                 }
-                EditTeacher = false;
-                EditStudent = false;
             }
         }
 
@@ -1197,8 +1242,10 @@ namespace DRAVOBEX
                     TeachersListView.DataContext = DSS;
                     Connection.Close();
                 }
-                catch (Exception)
+                catch (Exception error)
                 {
+                    Connection.Close();
+                    MainWindow.Msg(error.Message);
                     LoadTeachers();
                 }
                 finally
@@ -1266,6 +1313,8 @@ namespace DRAVOBEX
             }
             catch (Exception)
             {
+                // Nothing is selected, so Edit and Delete have no record to act on
+                SelectedTeacher = null;
             }
             finally
             {
@@ -1323,6 +1372,8 @@ namespace DRAVOBEX
             }
             catch (Exception)
             {
+                // A photo that could not be copied stops the save, so no old photo is deleted
+                throw;
             }
             finally
             { }

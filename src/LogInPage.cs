@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Data.SqlServerCe;
 using System.Data;
+using System.Security.Cryptography;
 
 namespace DRAVOBEX
 {
@@ -65,15 +66,20 @@ namespace DRAVOBEX
         private void LogInButton_Click(object sender, RoutedEventArgs e)
         {
             if (UserNameComboBox.Text==""||PassWordTextBox.Password=="") {
-                this.Close();
+                MainWindow.Msg("USER NAME AND PASSWORD CAN NOT BE EMPTY");
                 return;
             }
             try {
                 Connection = new SqlCeConnection(Accounts);
                 Connection.Open();
+                // The stored password is a salted hash: the typed one is hashed with the same salt
+                // and the two hashes are compared. An unknown user name gives null, which throws.
+                Command=new SqlCeCommand("SELECT PASSWORD FROM PASSWORDS WHERE USER_NAME=@UserName",Connection);
+                Command.Parameters.AddWithValue("@UserName", UserNameComboBox.Text.Trim());
+                string StoredPassword = Command.ExecuteScalar().ToString();
                 Command=new SqlCeCommand("SELECT USER_NAME FROM  PASSWORDS WHERE USER_NAME=@UserName AND PASSWORD=@Password",Connection);
                 Command.Parameters.AddWithValue("@UserName", UserNameComboBox.Text.Trim());
-                Command.Parameters.AddWithValue("@Password", PassWordTextBox.Password);
+                Command.Parameters.AddWithValue("@Password", HashPassword(PassWordTextBox.Password, StoredPassword.Split(':')[0]));
                 UserName=Command.ExecuteScalar().ToString();
                 if (UserName!=null) {
                     if (UserNameComboBox.Text=="jsmith") {
@@ -104,6 +110,28 @@ namespace DRAVOBEX
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
+        }
+
+        /// <summary>
+        /// Hashes a password with PBKDF2 (SHA-256, 100000 rounds) and returns "salt:hash" in
+        /// Base64, the form stored in the PASSWORD columns. A null salt makes a new random one for
+        /// a new account; the login passes the salt of the stored hash.
+        /// </summary>
+        public static string HashPassword(string Password, string Salt)
+        {
+            byte[] SaltBytes = new byte[16];
+            if (Salt == null)
+            {
+                using (RandomNumberGenerator Random = RandomNumberGenerator.Create()) { Random.GetBytes(SaltBytes); }
+            }
+            else
+            {
+                SaltBytes = Convert.FromBase64String(Salt);
+            }
+            using (Rfc2898DeriveBytes Hash = new Rfc2898DeriveBytes(Password, SaltBytes, 100000, HashAlgorithmName.SHA256))
+            {
+                return Convert.ToBase64String(SaltBytes) + ":" + Convert.ToBase64String(Hash.GetBytes(32));
+            }
         }
     }
 }

@@ -129,10 +129,11 @@ namespace DRAVOBEX
                 if (printdialog.ShowDialog() == true)
                 {
                     const int margin = 50;
-                    // 50 units are taken off each side of the width but only 20 off the height.
-                    // For example, a printable width of 816 gives 716.
+                    // 50 units are taken off each side of the width and of the height, so the grid
+                    // placed 50 in from the corner ends 50 before the page's edges. For example, a
+                    // printable width of 816 gives 716.
                     Size sz = new Size(printdialog.PrintableAreaWidth - margin * 2,
-                    printdialog.PrintableAreaHeight - 20);
+                    printdialog.PrintableAreaHeight - margin * 2);
                     Grid.Measure(sz);
                     Grid.Arrange(new Rect(margin, margin, sz.Width, sz.Height));
                     printdialog.PrintVisual(Grid, Message);
@@ -154,7 +155,7 @@ namespace DRAVOBEX
                 {
                     const int margin = 50;
                     Size sz = new Size(printdialog.PrintableAreaWidth - margin * 2,
-                    printdialog.PrintableAreaHeight - 20);
+                    printdialog.PrintableAreaHeight - margin * 2);
                     Image.Measure(sz);
                     Image.Arrange(new Rect(margin, margin, sz.Width, sz.Height));
                     printdialog.PrintVisual(Image, Message);

@@ -80,7 +80,8 @@ namespace DRAVOBEX
                     Connection.Open();
                     Command = new SqlCeCommand("INSERT INTO PASSWORDS VALUES(@UserName,@Password,@AccountType,@CreatedBy,@CreatedOn)", Connection);
                     Command.Parameters.AddWithValue("@UserName", this.UserNameTextBox.Text.Trim());
-                    Command.Parameters.AddWithValue("@Password", this.PassWordTextBox.Password.Trim());
+                    // Only a salted hash of the password is stored; the login hashes what is typed.
+                    Command.Parameters.AddWithValue("@Password", LogInPage.HashPassword(this.PassWordTextBox.Password.Trim(), null));
                     Command.Parameters.AddWithValue("@AccountType", this.AccountTypeComboBox.Text.Trim());
                     Command.Parameters.AddWithValue("@CreatedBy", "" + LogInPage.UserName);
                     Command.Parameters.AddWithValue("@CreatedOn", DateTime.Now.ToString());
@@ -94,7 +95,7 @@ namespace DRAVOBEX
                 }
                 catch (Exception  f)
                 {
-                    MainWindow.Msg("USER NAME ALREADY EXISTS");
+                    MainWindow.Msg(f.Message.Contains("A duplicate value") ? "USER NAME ALREADY EXISTS" : f.Message);
                     this.UserNameTextBox.Clear();
                     this.PassWordTextBox.Clear();
                     this.AccountTypeComboBox.Text = "";

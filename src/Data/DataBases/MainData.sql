@@ -214,5 +214,6 @@ CREATE TABLE VEHICLES_DETAILS (
     D11 TEXT
 );
 
--- The first account. Both user lists leave it out, so it is typed in at the login.
-INSERT INTO PASSWORDS VALUES ('admin', 'admin', 'ADMINISTRATOR', '', '');
+-- The first account. Both user lists leave it out, so it is typed in at the login. Its password,
+-- admin, is stored as LogInPage.HashPassword stores every password: "salt:hash" in Base64.
+INSERT INTO PASSWORDS VALUES ('admin', 'Jlg37tEa4SaRdLPw5nHNmQ==:Pd7VuVIXX8TzoQTxlUT90ndUXCNvXvKTaeBEfzpLGkE=', 'ADMINISTRATOR', '', '');
