@@ -20,6 +20,9 @@ namespace DRAVOBEX
         static DataTable Table = null;
 
         string SelectedValue = null;
+        // Entry_number of the record that Edit loaded, which Save updates whatever row is picked
+        // since.
+        string EditedValue = null;
 
         float OldLitresReceived, NewLitresReceived, OldBalance, NewBalance;
         bool EditDieselIn;
@@ -120,13 +123,13 @@ namespace DRAVOBEX
             try
             {
                 // SelectedValue keeps the first column of the chosen row, which is Entry_number,
-                // as text. Edit and Delete act on it. A cleared selection throws here and is
-                // ignored, so the old value stays.
+                // as text. Edit and Delete act on it. A cleared selection throws here and leaves
+                // no value, so Edit and Delete ask for a row.
                 DataRowView R = (DataRowView)ListView.SelectedValue;
                 SelectedValue = R.Row[0].ToString();
 
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { SelectedValue = null; }
             finally { }
         }
         private void SaveButton_Click(object sender, RoutedEventArgs e)
@@ -289,9 +292,9 @@ namespace DRAVOBEX
 
                     // Entry_number is set to its own value, so the key is unchanged. Balance is
                     // not set here because the next two updates set it on every row.
-                    Command = new SqlCeCommand("UPDATE DIESEL_IN SET Entry_number='" + SelectedValue + "',Vendor=@Vendor"
+                    Command = new SqlCeCommand("UPDATE DIESEL_IN SET Entry_number='" + EditedValue + "',Vendor=@Vendor"
                         + ",Litres_received='" + NewLitresReceived + "', Cost=CAST(@Cost AS MONEY),Date=@Date" +
-                        "  WHERE Entry_number='" + SelectedValue + "'", Connection);
+                        "  WHERE Entry_number='" + EditedValue + "'", Connection);
                     Command.Parameters.AddWithValue("@Vendor", Ve);
                     Command.Parameters.AddWithValue("@Cost", "$" + Co);
                     Command.Parameters.AddWithValue("@Date", Da);
@@ -410,12 +413,14 @@ namespace DRAVOBEX
                 // Edit mode is set only after every field has loaded. If any read fails, the catch
                 // resets the page to add mode.
                 EditDieselIn = true;
+                EditedValue = SelectedValue;
 
             }
             catch (Exception ex)
             {
                 EditDieselIn = false;
                 SelectedValue = null;
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -426,7 +431,7 @@ namespace DRAVOBEX
             }
         }
         /// <summary>
-        /// Deletes the selected row. The stored balances are not recalculated here.
+        /// Deletes the selected row and takes its litres off the stored balances.
         /// </summary>
         private void DeleteButton_Click(object sender, RoutedEventArgs e)
         {
@@ -441,7 +446,20 @@ namespace DRAVOBEX
                     return;
                 }
 
+                // The deleted litres come off the balance that every row of both tables holds.
+                Command = new SqlCeCommand("SELECT Litres_received FROM DIESEL_IN WHERE Entry_number=@EntryNumber", Connection);
+                Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                float DeletedLitres = float.Parse(Command.ExecuteScalar().ToString());
+
                 Command = new SqlCeCommand("DELETE FROM DIESEL_IN WHERE Entry_number='" + SelectedValue + "'", Connection);
+                Command.ExecuteNonQuery();
+
+                Command = new SqlCeCommand("UPDATE DIESEL_IN SET Balance=Balance-@Litres", Connection);
+                Command.Parameters.AddWithValue("@Litres", DeletedLitres);
+                Command.ExecuteNonQuery();
+
+                Command = new SqlCeCommand("UPDATE DIESEL_OUT SET Balance=Balance-@Litres", Connection);
+                Command.Parameters.AddWithValue("@Litres", DeletedLitres);
                 Command.ExecuteNonQuery();
 
                 MainWindow.AddHistory("Deleted record from Diesel_in list");
@@ -492,8 +510,10 @@ namespace DRAVOBEX
                 }
                 catch (Exception ex)
                 {
-                    // A failed search shows the full list again. An empty field or column choice
-                    // does the same.
+                    // A failed search is reported and the full list shown again. An empty field or
+                    // column choice shows the full list too.
+                    Connection.Close();
+                    MainWindow.Msg(ex.Message);
                     LoadDiselIn();
                 }
                 finally

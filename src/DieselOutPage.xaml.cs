@@ -18,6 +18,9 @@ namespace DRAVOBEX
         private float NewBalance=0;
         private bool EditDieselOut = false;
         private string SelectedValue = null;
+        // Entry_number of the record that Edit loaded, which Save updates whatever row is picked
+        // since.
+        private string EditedValue = null;
 
         private static string ConnectionString = "Data Source=Data\\DataBases\\MainData.sdf;PWD=YOUR_DATABASE_PASSWORD";
         private static SqlCeDataAdapter Adapter = null;
@@ -121,15 +124,15 @@ namespace DRAVOBEX
         {
             try
             {
-                // A cleared selection makes the cast or row access throw; the empty catch ignores
-                // it and keeps the previous SelectedValue.
+                // A cleared selection makes the cast or row access throw; the catch then leaves no
+                // SelectedValue, so Edit and Delete ask for a row.
                 DataRowView SelectedDataRowView = (DataRowView)this.ListView.SelectedValue;
                 // Column 0 is taken as Entry_number, so the table's column order matters here.
                 this.SelectedValue = SelectedDataRowView.Row[0].ToString();
             }
             catch (Exception)
             {
-                
+                this.SelectedValue = null;
             }
             finally
             {
@@ -296,14 +299,14 @@ namespace DRAVOBEX
 
 
 
-                    // Entry_number is written back with the selected value, so editing never
+                    // Entry_number is written back with the edited record's value, so editing never
                     // changes a record's number.
                     Command = new SqlCeCommand("UPDATE DIESEL_OUT SET Entry_number=@EntryNumber,Truck_trailer=@TruckTrailer,Litres_out=@LitresOut,Date=@Date  WHERE Entry_number=@SelectedEntry", Connection);
-                    Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                    Command.Parameters.AddWithValue("@EntryNumber", EditedValue);
                     Command.Parameters.AddWithValue("@TruckTrailer", TruckAndTrailer);
                     Command.Parameters.AddWithValue("@LitresOut", LitresOut);
                     Command.Parameters.AddWithValue("@Date", Date);
-                    Command.Parameters.AddWithValue("@SelectedEntry", SelectedValue);
+                    Command.Parameters.AddWithValue("@SelectedEntry", EditedValue);
 
                     Command.ExecuteNonQuery();
 
@@ -404,6 +407,7 @@ namespace DRAVOBEX
                 // The flag is set only after every read succeeds; any failure leaves the page in
                 // add mode with no selection.
                 this.EditDieselOut = true;
+                this.EditedValue = this.SelectedValue;
 
 
             }
@@ -411,6 +415,7 @@ namespace DRAVOBEX
             {
                 this.EditDieselOut = false;
                 this.SelectedValue = null;
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -434,8 +439,23 @@ namespace DRAVOBEX
                     return;
                 }
 
+                // The deleted litres go back onto the balance that every row of both tables holds.
+                Command = new SqlCeCommand("SELECT Litres_out FROM DIESEL_OUT WHERE Entry_number=@EntryNumber", Connection);
+                Command.Parameters.AddWithValue("@EntryNumber", this.SelectedValue);
+                float DeletedLitres = float.Parse(Command.ExecuteScalar().ToString());
+
                 Command = new SqlCeCommand("DELETE FROM DIESEL_OUT WHERE Entry_number=@EntryNumber", Connection);
                 Command.Parameters.AddWithValue("@EntryNumber", this.SelectedValue);
+
+                Command.ExecuteNonQuery();
+
+                Command = new SqlCeCommand("UPDATE DIESEL_OUT SET Balance=Balance+@Litres", Connection);
+                Command.Parameters.AddWithValue("@Litres", DeletedLitres);
+
+                Command.ExecuteNonQuery();
+
+                Command = new SqlCeCommand("UPDATE DIESEL_IN SET Balance=Balance+@Litres", Connection);
+                Command.Parameters.AddWithValue("@Litres", DeletedLitres);
 
                 Command.ExecuteNonQuery();
 
@@ -495,8 +515,10 @@ namespace DRAVOBEX
                 }
                 catch (Exception ex)
                 {
-                    // If the search fails, for example on an unknown column, the full list is
-                    // shown again.
+                    // If the search fails, for example on an unknown column, the error is shown and
+                    // the full list is shown again.
+                    Connection.Close();
+                    MainWindow.Msg(ex.Message);
                     this.LoadDiselOut();
                 }
                 finally { if (Connection.State == ConnectionState.Open) Connection.Close(); }

@@ -29,6 +29,8 @@ namespace DRAVOBEX
            //reference value
         string SelectedValue = null;//for editing
         bool EditSpareIn = false;
+        //key of the record that Edit loaded, which Save updates whatever row is picked since
+        string EditedValue = null;
 
         //columns allowed in search
         static readonly string[] SearchColumns = { "Entry_number", "Date", "Description", "Category", "Quantity", "Units" };
@@ -109,12 +111,12 @@ namespace DRAVOBEX
                 DataRowView rowSelected = (DataRowView)ListView.SelectedValue;
                 // Cell 0 is Entry_number, the first column of SELECT *. When a reload clears the
                 // selection, SelectedValue is null, the cast gives null and the access throws; the
-                // empty catch keeps the last value.
+                // catch then clears the value, so Edit and Delete ask for a row.
                 SelectedValue = rowSelected.Row[0].ToString();
             }
             catch (Exception)
             {
-
+                SelectedValue = null;
             }
         }
 
@@ -213,21 +215,21 @@ namespace DRAVOBEX
                 if (EditSpareIn == true)
                 {
 
-                    // The key is written back with the selected value, so an edit never changes
-                    // Entry_number.
+                    // The key is written back with the edited record's value, so an edit never
+                    // changes Entry_number.
                     Command = new SqlCeCommand("UPDATE SPARE_IN SET Entry_number =@Entry_number,"+
                         "Date=@Date,Description=@Description,"+
                         "Category=@Category,Quantity=@Quantity,"+
                         "Units=@Units  WHERE Entry_number=@SelectedValue", Connection);
-                    // Entry_number is given SelectedValue, not the computed next number, so the
+                    // Entry_number is given EditedValue, not the computed next number, so the
                     // edited row keeps its key.
-                    Command.Parameters.AddWithValue("@Entry_number", SelectedValue);
+                    Command.Parameters.AddWithValue("@Entry_number", EditedValue);
                     Command.Parameters.AddWithValue("@Date", Date);
                     Command.Parameters.AddWithValue("@Description", Description);
                     Command.Parameters.AddWithValue("@Category", Category);
                     Command.Parameters.AddWithValue("@Quantity", Quantity);
                     Command.Parameters.AddWithValue("@Units", Units);
-                    Command.Parameters.AddWithValue("@SelectedValue", SelectedValue);
+                    Command.Parameters.AddWithValue("@SelectedValue", EditedValue);
 
                     Command.ExecuteNonQuery();
                 }
@@ -328,14 +330,16 @@ namespace DRAVOBEX
 
                 Connection.Close();
                 EditSpareIn = true;
+                EditedValue = SelectedValue;
             }
 
             catch (Exception exc)
             {
-                // A failed load of the record leaves edit mode off and the selection cleared, with
-                // no message shown.
+                // A failed load of the record leaves edit mode off and the selection cleared, and
+                // the error is shown.
                 EditSpareIn = false;
                 SelectedValue = null;
+                MainWindow.Msg(exc.Message);
     
             }
             finally
@@ -428,8 +432,10 @@ namespace DRAVOBEX
                 }
                 catch (Exception exc)
                 {
-                    // A failed search, such as a LIKE the column type rejects, falls back to the
-                    // full list without a message.
+                    // A failed search, such as a LIKE the column type rejects, is reported and
+                    // falls back to the full list.
+                    Connection.Close();
+                    MainWindow.Msg(exc.Message);
                     LoadSpareIn();
                      
                 }

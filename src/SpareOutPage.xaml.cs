@@ -27,7 +27,7 @@ namespace DRAVOBEX
         private static DataTable Table = null;
         /// <summary>
         /// True only between a successful EDIT load and the next save or delete; it decides whether
-        /// SAVE inserts a new row or updates the selected one.
+        /// SAVE inserts a new row or updates the edited one.
         /// </summary>
         private bool EditSpareOut = false;
         /// <summary>
@@ -35,6 +35,11 @@ namespace DRAVOBEX
         /// and DELETE refuse to run while it is null.
         /// </summary>
         private string SelectedValue = null;
+        /// <summary>
+        /// Entry_number of the record that EDIT loaded, which SAVE updates whatever row is picked
+        /// since.
+        /// </summary>
+        private string EditedValue = null;
 
         public SpareOutPage()
         {
@@ -228,19 +233,19 @@ namespace DRAVOBEX
             try
             {
                 // Column 0 of the bound row is Entry_number; a cast failure when the selection is
-                // cleared is swallowed and the previous SelectedValue stays.
+                // cleared leaves SelectedValue null.
                 DataRowView dataRowView = (DataRowView)ListView.SelectedValue;
                 SelectedValue = dataRowView.Row[0].ToString();
             }
             catch (Exception)
             {
-                
+                SelectedValue = null;
             }
             finally { }
         }
 
         /// <summary>
-        /// Inserts a new record, or updates the selected one when EditSpareOut is set; empty text
+        /// Inserts a new record, or updates the edited one when EditSpareOut is set; empty text
         /// fields are stored as "N/D" and an empty quantity as 0.
         /// </summary>
         private void SaveButton_Click(object sender, RoutedEventArgs e)
@@ -360,17 +365,17 @@ namespace DRAVOBEX
                 //EDIT
                 if (EditSpareOut)
                 {
-                    // Entry_number is set to the same SelectedValue it is matched on, so an edit
+                    // Entry_number is set to the same EditedValue it is matched on, so an edit
                     // never renumbers a record.
                     Command = new SqlCeCommand("UPDATE SPARE_OUT SET Entry_number =@NewEntry,Date=@Date,Description=@Description,Category=@Category,Quantity=@Quantity, Units=@Units, Vehicle=@Vehicle WHERE Entry_number=@Entry", Connection);
-                    Command.Parameters.AddWithValue("@NewEntry", SelectedValue);
+                    Command.Parameters.AddWithValue("@NewEntry", EditedValue);
                     Command.Parameters.AddWithValue("@Date", Date);
                     Command.Parameters.AddWithValue("@Description", Description);
                     Command.Parameters.AddWithValue("@Category", Category);
                     Command.Parameters.AddWithValue("@Quantity", Quantity.ToString());
                     Command.Parameters.AddWithValue("@Units", Unit);
                     Command.Parameters.AddWithValue("@Vehicle", Vehicle);
-                    Command.Parameters.AddWithValue("@Entry", SelectedValue);
+                    Command.Parameters.AddWithValue("@Entry", EditedValue);
                     Command.ExecuteNonQuery();
                 }
 
@@ -469,11 +474,13 @@ namespace DRAVOBEX
                 Connection.Close();
 
                 EditSpareOut = true;
+                EditedValue = SelectedValue;
             }
-            catch (Exception)
+            catch (Exception X)
             {
                 EditSpareOut = false;
                 SelectedValue = null;
+                MainWindow.Msg(X.Message);
             }
             finally
             {
@@ -547,9 +554,12 @@ namespace DRAVOBEX
                     ListView.DataContext = ds;
                     Connection.Close();
                 }
-                catch (Exception)
+                catch (Exception X)
                 {
-                    // An invalid column name or other failure falls back to showing the full list.
+                    // An invalid column name or other failure is reported and falls back to showing
+                    // the full list.
+                    Connection.Close();
+                    MainWindow.Msg(X.Message);
                     LoadSpareOut();
                 }
                 finally

@@ -28,7 +28,13 @@ namespace DRAVOBEX
         /// Edit.
         /// </summary>
         Boolean EditTireOut = false;
+        /// <summary>
+        /// Entry_number of the record that Edit loaded, which Save updates whatever row is picked
+        /// since.
+        /// </summary>
+        private string EditedValue = null;
         int OldQuantity;
+        string OldCondition;
         int NewQuantity;
         int OldBalanceTireNew;
         int OldBalanceTireRetread;
@@ -192,13 +198,13 @@ namespace DRAVOBEX
             try
             {
                 // When the selection is cleared, SelectedValue is null and the cast result throws.
-                // The empty catch swallows that, and the previous SelectedValue is kept. Column 0
-                // is Entry_number.
+                // The catch then clears SelectedValue too, so Edit and Delete ask for a row. Column
+                // 0 is Entry_number.
                 DataRowView row = (DataRowView)ListView.SelectedValue;
                 SelectedValue = row.Row[0].ToString();
             }
             catch (Exception)
-            { }
+            { SelectedValue = null; }
             finally
             {
             }
@@ -428,6 +434,15 @@ namespace DRAVOBEX
                     Command = new SqlCeCommand("SELECT DISTINCT(Balance_tire_retread) FROM  TIRE_OUT ", Connection);
                     OldBalanceTireRetread = int.Parse(Command.ExecuteScalar().ToString());
 
+                    // A changed condition gives the old quantity back to the old condition's
+                    // balance and takes it from the new one's, so that the change in quantity
+                    // below leaves the new one lowered by the whole new quantity.
+                    if (Condition != OldCondition)
+                    {
+                        if (OldCondition == "NEW") { OldBalanceTireNew += OldQuantity; OldBalanceTireRetread -= OldQuantity; }
+                        else { OldBalanceTireRetread += OldQuantity; OldBalanceTireNew -= OldQuantity; }
+                    }
+
                     if (Condition == "NEW")
                     {
                         if (NewQuantity == OldQuantity)
@@ -491,11 +506,11 @@ namespace DRAVOBEX
                         NewBalanceTireRetread = OldBalanceTireRetread;
                     }
                 
-                // Entry_number is both set and matched from the same SelectedValue, so the record
+                // Entry_number is both set and matched from the same EditedValue, so the record
                 // keeps its number. The balance columns are left out here because the next two
                 // updates rewrite them on all rows.
                 Command = new SqlCeCommand("UPDATE TIRE_OUT SET Entry_number =@EntryNumber,Date=@Date,Description=@Description,Brand=@Brand,Condition=@Condition,Quantity=@Quantity, Vehicle=@Vehicle,Type=@Type  WHERE Entry_number=@EntryNumber", Connection);
-                Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                Command.Parameters.AddWithValue("@EntryNumber", EditedValue);
                 Command.Parameters.AddWithValue("@Date", Date);
                 Command.Parameters.AddWithValue("@Description", Description);
                 Command.Parameters.AddWithValue("@Brand", Brand);
@@ -588,6 +603,7 @@ namespace DRAVOBEX
                 Command = new SqlCeCommand("SELECT Condition FROM TIRE_OUT WHERE Entry_number=@EntryNumber", Connection);
                 Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
                 ConditionComboBox.Text = Command.ExecuteScalar().ToString();
+                OldCondition = ConditionComboBox.Text;
                 Command = new SqlCeCommand("SELECT Quantity FROM TIRE_OUT WHERE Entry_number=@EntryNumber", Connection);
                 Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
                 QuantityTextBox.Text = Command.ExecuteScalar().ToString();
@@ -604,6 +620,7 @@ namespace DRAVOBEX
                 TypeComboBox.Text = Command.ExecuteScalar().ToString();
                 Connection.Close();
                 EditTireOut = true;
+                EditedValue = SelectedValue;
             }
             catch (Exception ex)
             {
@@ -611,6 +628,7 @@ namespace DRAVOBEX
                 // cannot update a half-loaded record.
                 EditTireOut = false;
                SelectedValue = null;
+                MainWindow.Msg(ex.Message);
 
             }
             finally
@@ -636,8 +654,24 @@ namespace DRAVOBEX
                     return;
                 }
 
+                // The deleted quantity goes back onto the balance of its condition, which every
+                // row of TIRE_OUT and TIRE_IN holds.
+                Command = new SqlCeCommand("SELECT Condition FROM TIRE_OUT WHERE Entry_number=@EntryNumber", Connection);
+                Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                string DeletedCondition = Command.ExecuteScalar().ToString();
+                Command = new SqlCeCommand("SELECT Quantity FROM TIRE_OUT WHERE Entry_number=@EntryNumber", Connection);
+                Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                int DeletedQuantity = int.Parse(Command.ExecuteScalar().ToString());
                 Command = new SqlCeCommand("DELETE FROM TIRE_OUT WHERE Entry_number=@EntryNumber", Connection);
                 Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                Command.ExecuteNonQuery();
+                Command = new SqlCeCommand("UPDATE TIRE_OUT SET Balance_tire_new=Balance_tire_new+@New, Balance_tire_retread=Balance_tire_retread+@Retread", Connection);
+                Command.Parameters.AddWithValue("@New", DeletedCondition == "NEW" ? DeletedQuantity : 0);
+                Command.Parameters.AddWithValue("@Retread", DeletedCondition == "RETREAD" ? DeletedQuantity : 0);
+                Command.ExecuteNonQuery();
+                Command = new SqlCeCommand("UPDATE TIRE_IN SET Balance_tire_new=Balance_tire_new+@New, Balance_tire_retread=Balance_tire_retread+@Retread", Connection);
+                Command.Parameters.AddWithValue("@New", DeletedCondition == "NEW" ? DeletedQuantity : 0);
+                Command.Parameters.AddWithValue("@Retread", DeletedCondition == "RETREAD" ? DeletedQuantity : 0);
                 Command.ExecuteNonQuery();
                 MainWindow.AddHistory("Deleted record in Tire out list");
                 ClearAll();
@@ -664,7 +698,7 @@ namespace DRAVOBEX
         private void SearchButton_Click(object sender, RoutedEventArgs e)
         {
             // If either search box is empty or the column name is rejected, the full list is shown
-            // again. A failed query inside the try also falls back to the full list.
+            // again. A failed query inside the try is reported, then falls back to the full list.
             if (SearchComboBox.Text != "" && SearchTextBox.Text != "" && IsColumnName(SearchComboBox.Text))
             {
                 #region
@@ -688,6 +722,8 @@ namespace DRAVOBEX
                 }
                 catch (Exception ex)
                 {
+                    Connection.Close();
+                    MainWindow.Msg(ex.Message);
                     LoadTireOut();
 
                 }

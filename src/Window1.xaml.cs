@@ -22,10 +22,16 @@ namespace DRAVOBEX
         private string SelectedValue = null;
         bool EditTireIn;
         /// <summary>
-        /// OldQuantity is set only by EditButton_Click and read only on the edit path of
-        /// SaveButton_Click; NewQuantity holds the quantity parsed during the current save.
+        /// Entry_number of the record that Edit loaded, which Save updates whatever row is picked
+        /// since.
+        /// </summary>
+        private string EditedValue = null;
+        /// <summary>
+        /// OldQuantity and OldCondition are set only by EditButton_Click and read only on the edit
+        /// path of SaveButton_Click; NewQuantity holds the quantity parsed during the current save.
         /// </summary>
         int OldQuantity, NewQuantity;
+        string OldCondition;
         int OldBalanceTireNew, OldBalanceTireRetread, NewBalanceTireNew,NewBalanceTireRetread;
         public TireInPage()
         {
@@ -84,8 +90,7 @@ namespace DRAVOBEX
             try
             {
                 // The cast throws when the selection is cleared (SelectedValue is then null), and
-                // the empty catch swallows that, so SelectedValue keeps the last picked entry
-                // number until a save, delete or failed edit resets it.
+                // the catch then clears SelectedValue too, so Edit and Delete ask for a row.
                 DataRowView Row = (DataRowView)ListView.SelectedValue;
                 // Column 0 is read by position and assumed to be Entry_number, the first column in
                 // the SELECT * result; reordering the table columns would change what is stored
@@ -93,7 +98,7 @@ namespace DRAVOBEX
                 SelectedValue = Row.Row.ItemArray[0].ToString();
             }
             catch(Exception)
-            { }
+            { SelectedValue = null; }
             finally
             { }
         }
@@ -319,13 +324,19 @@ namespace DRAVOBEX
                     Command = new SqlCeCommand("SELECT DISTINCT(Balance_tire_retread) FROM  TIRE_IN ", Connection);
                     OldBalanceTireRetread = int.Parse(Command.ExecuteScalar().ToString());
 
+                    // A changed condition moves the old quantity from the old condition's balance
+                    // to the new one's, so that the change in quantity below lands on the new one.
+                    if (InCondition != OldCondition)
+                    {
+                        if (OldCondition == "NEW") { OldBalanceTireNew -= OldQuantity; OldBalanceTireRetread += OldQuantity; }
+                        else { OldBalanceTireRetread -= OldQuantity; OldBalanceTireNew += OldQuantity; }
+                    }
+
                     //CALCULATE BALANCE NEW
                     if (InCondition == "NEW")
                     {
                         // The balance moves by the change in quantity only. Example: an old
-                        // quantity of 8 edited to 5 with a balance of 20 gives 17. Changing the
-                        // condition on an edited row does not move quantity between the NEW and
-                        // RETREAD balances.
+                        // quantity of 8 edited to 5 with a balance of 20 gives 17.
                         if (NewQuantity == OldQuantity)
                         {
                             NewBalanceTireNew = OldBalanceTireNew;
@@ -373,17 +384,17 @@ namespace DRAVOBEX
                         NewBalanceTireRetread = OldBalanceTireRetread;
                     }
                     
-                    // Entry_number is set back to the selected value, so an edit never renumbers
-                    // the row.
+                    // Entry_number is set back to the edited record's value, so an edit never
+                    // renumbers the row.
                     Command = new SqlCeCommand("UPDATE TIRE_IN SET Entry_number =@EntryNumber,Date=@Date,Description=@Description,Brand=@Brand,Condition=" + 
                         "@Condition,Quantity=@Quantity  WHERE Entry_number=@SelectedEntryNumber", Connection);
-                    Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                    Command.Parameters.AddWithValue("@EntryNumber", EditedValue);
                     Command.Parameters.AddWithValue("@Date", InDate);
                     Command.Parameters.AddWithValue("@Description", InDescription);
                     Command.Parameters.AddWithValue("@Brand", InBrand);
                     Command.Parameters.AddWithValue("@Condition", InCondition);
                     Command.Parameters.AddWithValue("@Quantity", InQuantity.ToString());
-                    Command.Parameters.AddWithValue("@SelectedEntryNumber", SelectedValue);
+                    Command.Parameters.AddWithValue("@SelectedEntryNumber", EditedValue);
                     Command.ExecuteNonQuery();
 
                     // The adjusted balances are spread to every row of both tables, in the same
@@ -473,6 +484,7 @@ namespace DRAVOBEX
                 Command = new SqlCeCommand("SELECT Condition FROM TIRE_IN WHERE Entry_number=@EntryNumber", Connection);
                 Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
                 ConditionComboBox.Text = Command.ExecuteScalar().ToString();
+                OldCondition = ConditionComboBox.Text;
                 Command = new SqlCeCommand("SELECT Quantity FROM TIRE_IN WHERE Entry_number=@EntryNumber", Connection);
                 Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
                 QuantityTextBox.Text = Command.ExecuteScalar().ToString();
@@ -484,11 +496,13 @@ namespace DRAVOBEX
                 OldQuantity = int.Parse(Command.ExecuteScalar().ToString());
                 Connection.Close();
                 EditTireIn = true;
+                EditedValue = SelectedValue;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 EditTireIn = false;
                 SelectedValue = null;
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -511,11 +525,24 @@ namespace DRAVOBEX
                     MainWindow.Msg("SELECT RECORD FROM THE LIST THEN CLICK DELETE");
                     return;
                 }
-                // Only the row is removed. The stored balances in TIRE_IN and TIRE_OUT are not
-                // recalculated, so they still include the deleted quantity until a later save
-                // recomputes them.
+                // The deleted quantity comes off the balance of its condition, which every row of
+                // TIRE_IN and TIRE_OUT holds.
+                Command = new SqlCeCommand("SELECT Condition FROM TIRE_IN WHERE Entry_number=@EntryNumber", Connection);
+                Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                string DeletedCondition = Command.ExecuteScalar().ToString();
+                Command = new SqlCeCommand("SELECT Quantity FROM TIRE_IN WHERE Entry_number=@EntryNumber", Connection);
+                Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                int DeletedQuantity = int.Parse(Command.ExecuteScalar().ToString());
                 Command = new SqlCeCommand("DELETE FROM TIRE_IN WHERE Entry_number=@EntryNumber", Connection);
                 Command.Parameters.AddWithValue("@EntryNumber", SelectedValue);
+                Command.ExecuteNonQuery();
+                Command = new SqlCeCommand("UPDATE TIRE_IN SET Balance_tire_new=Balance_tire_new-@New, Balance_tire_retread=Balance_tire_retread-@Retread", Connection);
+                Command.Parameters.AddWithValue("@New", DeletedCondition == "NEW" ? DeletedQuantity : 0);
+                Command.Parameters.AddWithValue("@Retread", DeletedCondition == "RETREAD" ? DeletedQuantity : 0);
+                Command.ExecuteNonQuery();
+                Command = new SqlCeCommand("UPDATE TIRE_OUT SET Balance_tire_new=Balance_tire_new-@New, Balance_tire_retread=Balance_tire_retread-@Retread", Connection);
+                Command.Parameters.AddWithValue("@New", DeletedCondition == "NEW" ? DeletedQuantity : 0);
+                Command.Parameters.AddWithValue("@Retread", DeletedCondition == "RETREAD" ? DeletedQuantity : 0);
                 Command.ExecuteNonQuery();
                 MainWindow.AddHistory("Deleted record in tire in list");
                 ClearAll();
@@ -562,10 +589,12 @@ namespace DRAVOBEX
                     ListView.DataContext = dsTireInSearch;
                     Connection.Close();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // On any query failure, or when no column or search text is given, the full
-                    // list is shown instead.
+                    // On any query failure the error is shown with the full list, which is also
+                    // shown when no column or search text is given.
+                    Connection.Close();
+                    MainWindow.Msg(ex.Message);
                     LoadTireIn();
                 }
                 finally
