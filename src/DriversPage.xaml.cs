@@ -43,6 +43,11 @@ namespace DRAVOBEX
                                                            "Salary_info", "Salary_description", "PhotoName" };
 
         private string SelectedValue = null;
+        /// <summary>
+        /// The licence number of the record that Edit loaded, which Save updates whatever row is
+        /// picked since.
+        /// </summary>
+        private string EditedValue = null;
        
 
         //Constructor
@@ -122,11 +127,13 @@ namespace DRAVOBEX
                 System.Data.DataRowView DRIVER = (System.Data.DataRowView)ListView.SelectedValue;
                 // Row[0] is the first column of SELECT * on DRIVERS, and it is used as the licence
                 // key everywhere else. When the selection is cleared, the cast gives null and the
-                // next line throws. The error is swallowed, so the previous SelectedValue is kept.
+                // next line throws. The catch then clears SelectedValue, so Edit and Delete ask for
+                // a row.
                 SelectedValue = DRIVER.Row[0].ToString();
             }
             catch (Exception)
             {
+                SelectedValue = null;
             }
             finally
             {
@@ -205,6 +212,17 @@ namespace DRAVOBEX
                 if (SalaryDescriptionTextBox.Text == "") { SalaryDescription = "0"; }
                 else { SalaryDescription = SalaryDescriptionTextBox.Text; }
 
+                // A licence number that another driver has is refused before any photo file is
+                // written, so no other driver's photo is overwritten.
+                Command = new SqlCeCommand("SELECT COUNT(*) FROM DRIVERS WHERE Licence_number=@LicenceNumber AND Licence_number<>@OldLicenceNumber", Connection);
+                Command.Parameters.AddWithValue("@LicenceNumber", DriverLicenceNumber);
+                Command.Parameters.AddWithValue("@OldLicenceNumber", EditDrivers ? EditedValue : "");
+                if (int.Parse(Command.ExecuteScalar().ToString()) > 0)
+                {
+                    MainWindow.Msg("THIS DRIVER'S LICENCE NUMBER ALREADY EXISTS");
+                    return;
+                }
+
                 #region "Check if the record is NOT existing in the Database when SAVE button is clicked"
                 if (EditDrivers == false)
                 {
@@ -252,25 +270,25 @@ namespace DRAVOBEX
                     // because photo files are named after the licence number.
                     // CopyDriverPhotoToDataBase above has already written any newly chosen photo
                     // under the new number, so only the old file is left to deal with.
-                    if (SelectedValue != DriverLicenceNumber)
+                    if (EditedValue != DriverLicenceNumber)
                     {
                         // With no new photo, the old file is copied to the new name before the old
                         // one is deleted. If these two steps are swapped, the photo is lost.
                         if (NewPhotoWasSpecified == false)
                         {
-                            if (File.Exists(FolderFilesAndPathsDatabase + SelectedValue + ".jpg"))
+                            if (File.Exists(FolderFilesAndPathsDatabase + EditedValue + ".jpg"))
                             {
-                                File.Copy(FolderFilesAndPathsDatabase + SelectedValue + ".jpg", FolderFilesAndPathsDatabase + DriverLicenceNumber + ".jpg", true);
+                                File.Copy(FolderFilesAndPathsDatabase + EditedValue + ".jpg", FolderFilesAndPathsDatabase + DriverLicenceNumber + ".jpg", true);
                             }
                             // File.Delete does not throw when the file is missing, so a driver
                             // with no photo file passes through this step.
-                            File.Delete(FolderFilesAndPathsDatabase + SelectedValue + ".jpg");
+                            File.Delete(FolderFilesAndPathsDatabase + EditedValue + ".jpg");
                         }
                         else
                         {
                             // A new photo already sits under the new name, so the old file is
                             // simply dropped.
-                            File.Delete(FolderFilesAndPathsDatabase + SelectedValue + ".jpg");
+                            File.Delete(FolderFilesAndPathsDatabase + EditedValue + ".jpg");
                         }
                     }
 
@@ -297,9 +315,9 @@ namespace DRAVOBEX
                     Command.Parameters.AddWithValue("@SalaryInfo", SalaryInfo);
                     Command.Parameters.AddWithValue("@SalaryDescription", "$" + SalaryDescription);
                     Command.Parameters.AddWithValue("@PhotoName", DriverPhotoFileNameToDataBase);
-                    // The row is found by the key captured when the record was selected. This lets
+                    // The row is found by the key captured when Edit loaded the record. This lets
                     // the UPDATE change Licence_number itself.
-                    Command.Parameters.AddWithValue("@OldLicenceNumber", SelectedValue);
+                    Command.Parameters.AddWithValue("@OldLicenceNumber", EditedValue);
                     Command.ExecuteNonQuery();
 
 
@@ -332,6 +350,8 @@ namespace DRAVOBEX
                 if (EditDrivers == true) { MainWindow.AddHistory("Edited existing Drivers record"); }
                 EditDrivers = false;
                 SelectedValue = null;
+                // A chosen photo is kept for the next save until a save succeeds.
+                NewPhotoWasSpecified = false;
                
             }
             catch (Exception ex)
@@ -349,7 +369,6 @@ namespace DRAVOBEX
             finally
             {
                 if (Connection.State == System.Data.ConnectionState.Open) { Connection.Close(); }
-                NewPhotoWasSpecified = false;
             }
         }
 
@@ -375,7 +394,7 @@ namespace DRAVOBEX
                 Command = new SqlCeCommand("SELECT Licence_number FROM Drivers WHERE Licence_number=@LicenceNumber", Connection);
                 Command.Parameters.AddWithValue("@LicenceNumber", SelectedValue);
                 // If the row no longer exists, ExecuteScalar returns null and ToString throws. The
-                // catch then leaves edit mode and clears the selection.
+                // catch then leaves edit mode, clears the selection and shows the error.
                 DriverLicenceNumberNameTextBox.Text = Command.ExecuteScalar().ToString();
 
                 Command = new SqlCeCommand("SELECT Licence_issue_date FROM Drivers WHERE Licence_number=@LicenceNumber", Connection);
@@ -433,11 +452,13 @@ namespace DRAVOBEX
 
                 // Edit mode is set only after every field has loaded.
                 EditDrivers = true;
+                EditedValue = SelectedValue;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 EditDrivers = false;
                 SelectedValue = null;
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -523,9 +544,11 @@ namespace DRAVOBEX
                     Connection.Close();
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // Any search error falls back to showing all records.
+                    // Any search error is reported and falls back to showing all records.
+                    Connection.Close();
+                    MainWindow.Msg(ex.Message);
                     LoadDrivers();
                 }
                 finally
@@ -612,13 +635,15 @@ namespace DRAVOBEX
                 DriverPhotoFileNameToDataBase = DriverPhotoFileName + ".jpg";
                 if (NewPhotoWasSpecified)
                 {
-                    // This overwrites any existing file with the same name. Copy errors are
-                    // swallowed, so the row is still saved.
+                    // This overwrites any existing file with the same name. A copy error stops
+                    // the save, so no row names a photo that is not there and no old photo is
+                    // deleted.
                     File.Copy(DriverPhotoDialog.FileName, FolderFilesAndPathsDatabase + DriverPhotoFileNameToDataBase, true);
                 }
             }
             catch (Exception)
             { 
+                throw;
             }
             finally
             { 
@@ -790,8 +815,8 @@ namespace DRAVOBEX
                     Connection.Close();
                 }
 
-                // Clearing the selection fires SelectionChanged. As noted there, that leaves
-                // SelectedValue unchanged.
+                // Clearing the selection fires SelectionChanged. As noted there, that clears
+                // SelectedValue.
                 ListView.SelectedItem = null;
             }
 

@@ -19,6 +19,9 @@ namespace DRAVOBEX
         private static DataTable Table = null;
         private bool EditExpense = false;
         private string SelectedValue = null;
+        // The number of the record that Edit loaded, which Save updates whatever row is picked
+        // since
+        private string EditedValue = null;
 
         public ExpensePage()
         {
@@ -113,7 +116,7 @@ namespace DRAVOBEX
                 DataRowView rowView = (DataRowView)this.ListView.SelectedValue;
                 this.SelectedValue  = rowView.Row[0].ToString();
             }
-            catch (Exception ex)                  { }
+            catch (Exception ex)                  { this.SelectedValue = null; }
             finally                                {}
         }
 
@@ -164,8 +167,8 @@ namespace DRAVOBEX
                 if (this.EditExpense)
                 {
                     Command = new SqlCeCommand("UPDATE EXPENSE SET Expense_number =@NewNumber,Vehicle=@Vehicle,Vendor=@Vendor,Quantity=@Quantity,Cost=CAST(@Cost AS MONEY),Description=@Description,Date =@Date WHERE Expense_number=@SelectedValue", Connection);
-                    Command.Parameters.AddWithValue("@NewNumber", this.SelectedValue ?? "");
-                    Command.Parameters.AddWithValue("@SelectedValue", this.SelectedValue ?? "");
+                    Command.Parameters.AddWithValue("@NewNumber", this.EditedValue ?? "");
+                    Command.Parameters.AddWithValue("@SelectedValue", this.EditedValue ?? "");
                 }
 
                 Command.Parameters.AddWithValue("@Vehicle", ExpenseValue);
@@ -254,11 +257,13 @@ namespace DRAVOBEX
                 Connection.Close();
 
                 this.EditExpense = true;
+                this.EditedValue = this.SelectedValue;
             }
             catch (Exception ex)                    
             {
                 this.EditExpense = false;
                 this.SelectedValue = null;
+                MainWindow.Msg(ex.Message);
             }
             finally                                  // This fucntion executes either successfully or unsuccessfully
             {
@@ -325,6 +330,8 @@ namespace DRAVOBEX
                 }
                 catch (Exception ex)
                 {
+                    Connection.Close();
+                    MainWindow.Msg(ex.Message);
                     LoadExpense();
                 }
                 finally

@@ -14,6 +14,9 @@ namespace DRAVOBEX
     public partial class ServicesPage : Page
     {
         string SelectedValue = null;
+        // The service number of the record that Edit loaded, which Save updates whatever row is
+        // picked since.
+        string EditedValue = null;
         static string ConnectionString = "Data Source=Data\\DataBases\\MainData.sdf;PWD=YOUR_DATABASE_PASSWORD";
         /// <summary>
         /// These members are static and shared by every instance of the page; each handler creates
@@ -25,7 +28,7 @@ namespace DRAVOBEX
         static DataTable Table = null;
         /// <summary>
         /// False means Save inserts a new record, true means it updates the record keyed by
-        /// SelectedValue.
+        /// EditedValue.
         /// </summary>
         bool EditServices = false;
         static readonly string[] SearchColumns = { "Service_number", "Truck_trailer", "Cost", "Description", "Kilometres", "Date", "Vendor", "Quantity" };
@@ -160,13 +163,14 @@ namespace DRAVOBEX
             try
             {
                 DataRowView drv = (DataRowView)ListView.SelectedValue;
-                // The first column of the selected row is the service number, which Edit, Delete
-                // and Save use as the record key.
+                // The first column of the selected row is the service number, which Edit and
+                // Delete use as the record key.
                 SelectedValue = drv.Row[0].ToString();
             }
             catch (Exception)
             {
-                
+                // Nothing is selected, so Edit and Delete ask for a row.
+                SelectedValue = null;
             }
             finally
             {
@@ -303,10 +307,10 @@ namespace DRAVOBEX
                 }
                 if (EditServices == true)
                 {
-                    // Service_number is written back with its own selected value, so an edit never
+                    // Service_number is written back with its own edited value, so an edit never
                     // renumbers a record.
                     Command = new SqlCeCommand("UPDATE SERVICES SET Service_number=@ServiceNumber,Truck_trailer=@TruckTrailer,Cost=CAST(@Cost AS MONEY), Description =@Description,Vendor=@Vendor,Quantity=@Quantity,Kilometres=@Kilometres,Date=@Date WHERE Service_number=@SelectedValue",Connection); 
-                    Command.Parameters.AddWithValue("@ServiceNumber", (object)SelectedValue ?? DBNull.Value);
+                    Command.Parameters.AddWithValue("@ServiceNumber", (object)EditedValue ?? DBNull.Value);
                     Command.Parameters.AddWithValue("@TruckTrailer", TruckTrailer);
                     Command.Parameters.AddWithValue("@Cost", "$" + Cost);
                     Command.Parameters.AddWithValue("@Description", Description);
@@ -314,7 +318,7 @@ namespace DRAVOBEX
                     Command.Parameters.AddWithValue("@Quantity", Quantity);
                     Command.Parameters.AddWithValue("@Kilometres", Kilometres.ToString());
                     Command.Parameters.AddWithValue("@Date", Date);
-                    Command.Parameters.AddWithValue("@SelectedValue", (object)SelectedValue ?? DBNull.Value);
+                    Command.Parameters.AddWithValue("@SelectedValue", (object)EditedValue ?? DBNull.Value);
                 }
 
                 Command.ExecuteNonQuery();
@@ -394,7 +398,7 @@ namespace DRAVOBEX
                 }
                 // Each field is read with a separate query on the same open connection; if the
                 // record is gone, ExecuteScalar returns null, the ToString throws and the catch
-                // leaves edit mode.
+                // leaves edit mode and shows the error.
                 Command = new SqlCeCommand("SELECT Truck_trailer FROM SERVICES WHERE Service_number=@SelectedValue", Connection);
                 Command.Parameters.AddWithValue("@SelectedValue", SelectedValue);
                 TruckAndTrailerComboBox.Text = Command.ExecuteScalar().ToString();
@@ -422,11 +426,13 @@ namespace DRAVOBEX
                 Connection.Close();
 
                 EditServices = true;
+                EditedValue = SelectedValue;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 EditServices = false;
                 SelectedValue = null;
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -501,8 +507,10 @@ namespace DRAVOBEX
                     ListView.DataContext = Services;
                     Connection.Close();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Connection.Close();
+                    MainWindow.Msg(ex.Message);
                     LoadServices();
                 }
                 finally

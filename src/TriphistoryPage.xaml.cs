@@ -116,6 +116,9 @@ namespace DRAVOBEX
         }
 
         private String SelectedValue = null;
+        // The trip number of the record that Edit loaded, which Save updates whatever row is
+        // picked since.
+        private String EditedValue = null;
         private void ListView_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             try
@@ -123,11 +126,11 @@ namespace DRAVOBEX
                 // The ListView has no SelectedValuePath, so SelectedValue is the bound DataRowView
                 // itself.
                 DataRowView d = (DataRowView)ListView.SelectedValue;
-                // Column 0 of SELECT * is taken as the trip key. Edit, update and delete all
-                // identify the record by this string.
+                // Column 0 of SELECT * is taken as the trip key. Edit and delete identify the
+                // record by this string. A cleared selection throws here and leaves no key.
                 SelectedValue = d.Row[0].ToString();
             }
-            catch (Exception) { }
+            catch (Exception) { SelectedValue = null; }
             finally { }
         }
 
@@ -292,8 +295,7 @@ namespace DRAVOBEX
 
                 if (EditTripHistory)
                 {
-                    // The row is found by the trip number captured when the record was selected
-                    // for editing.
+                    // The row is found by the trip number captured when Edit loaded the record.
                     Command = new SqlCeCommand("UPDATE TRIP_HISTORY SET " +
                         " Trip_number =@NewTripNumber," +
                         "Truck_trailer=@TruckAndTrailer," +
@@ -309,7 +311,7 @@ namespace DRAVOBEX
                         + " Departure_date=@DepartureDate" + ","
                         + "Return_date=@ReturnDate" +
                         "  WHERE Trip_number=@TripNumber ", Connection);
-                    Command.Parameters.AddWithValue("@NewTripNumber", SelectedValue);
+                    Command.Parameters.AddWithValue("@NewTripNumber", EditedValue);
                     Command.Parameters.AddWithValue("@TruckAndTrailer", TruckAndTrailer);
                     Command.Parameters.AddWithValue("@DriverName", DriverName);
                     Command.Parameters.AddWithValue("@LitresTransported", LitresTransported.ToString());
@@ -322,7 +324,7 @@ namespace DRAVOBEX
                     Command.Parameters.AddWithValue("@OtherDetailsCost", "$" + OtherDetailsCost);
                     Command.Parameters.AddWithValue("@DepartureDate", DepartureDate);
                     Command.Parameters.AddWithValue("@ReturnDate", ReturnDate);
-                    Command.Parameters.AddWithValue("@TripNumber", SelectedValue);
+                    Command.Parameters.AddWithValue("@TripNumber", EditedValue);
 
 
                 }
@@ -353,10 +355,10 @@ namespace DRAVOBEX
                 {
                     EditTripHistory = false;
                 }
-                // A cast failure reports a message that contains "Expression". That message is
-                // replaced with a field-specific one.
+                // A cast failure reports a message that contains "Expression". Either MONEY field
+                // can cause it, so the message names both.
                 if (ex.Message.Contains("Expression"))
-                { MainWindow.Msg("DRIVER ALLOWANCE WAS NOT IN A CORRECT FORMAT"); }
+                { MainWindow.Msg("DRIVER ALLOWANCE OR OTHER DETAILS COST WAS NOT IN A CORRECT FORMAT"); }
                 else { MainWindow.Msg(ex.Message);}
             }
             finally
@@ -438,6 +440,7 @@ namespace DRAVOBEX
                 Connection.Close();
                 //shows that the page is in editting mode instead of inserting mode
                 EditTripHistory = true;
+                EditedValue = SelectedValue;
 
                 /*
                  * End of loading
@@ -511,7 +514,7 @@ namespace DRAVOBEX
                     ListView.DataContext = SearchDs;
                     Connection.Close();
                 }
-                catch (Exception ) { LoadTripHistory(); }
+                catch (Exception ex) { Connection.Close(); MainWindow.Msg(ex.Message); LoadTripHistory(); }
                 finally { if (Connection.State == ConnectionState.Open)
                     Connection.Close();
                 }

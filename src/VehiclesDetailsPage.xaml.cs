@@ -45,6 +45,11 @@ namespace DRAVOBEX {
         private bool P10WasSpecified;
         private bool P11WasSpecified;
         private string SelectedValue = null;
+        /// <summary>
+        /// The detail number of the record that Edit loaded, which Save updates whatever row is
+        /// picked since.
+        /// </summary>
+        private string EditedValue = null;
         private System.Windows.Forms.OpenFileDialog DocumentDialog = null;
 
         private static string ConnectionString = "Data Source=Data\\DataBases\\MainData.sdf;PWD=DATABASE_PASSWORD_PLACEHOLDER";
@@ -208,10 +213,12 @@ namespace DRAVOBEX {
             try {
                 // Row[0] is taken as the detail number, so the key relies on Detail_number being
                 // the first table column. When the selection is cleared, SelectedValue is null,
-                // the cast or access throws, and the catch keeps the previous key.
+                // the cast or access throws, and the catch leaves no key, so Edit and Delete ask
+                // for a row.
                 DataRowView row = (DataRowView)ListView.SelectedValue;
                 SelectedValue = row.Row[0].ToString();
             } catch (Exception) {
+                SelectedValue = null;
             }
         }
 
@@ -347,6 +354,9 @@ namespace DRAVOBEX {
                     Command.ExecuteNonQuery();
                 }
                 if (EditVehiclesDetails) {
+                    // ReadDetail and the update act on the record that Edit loaded, whatever row
+                    // was picked since.
+                    SelectedValue = EditedValue;
                     // Documents attached during an edit are named with the edited row's number.
                     detailNumber = int.Parse(SelectedValue);
                     D1 = ReplaceDocument("D1", P1WasSpecified, "SUMATRA_TRUCK_" + detailNumber, P1);
@@ -378,8 +388,8 @@ namespace DRAVOBEX {
                     MainWindow.AddHistory("Edited existing vehicle Details");
                 }
                 // The edit flag and the selection are reset only after a successful save. On an
-                // exception they stay as they were, but the chosen paths are still cleared in
-                // finally.
+                // exception they stay set, an edit's selection on the edited record, but the chosen
+                // paths are still cleared in finally.
                 EditVehiclesDetails = false;
                 SelectedValue = null;
             } catch (Exception ex) {
@@ -421,6 +431,7 @@ namespace DRAVOBEX {
                 }
                 Connection.Close();
                 EditVehiclesDetails = true;
+                EditedValue = SelectedValue;
             } catch (Exception ex) {
                 EditVehiclesDetails = false;
                 SelectedValue = null;
@@ -479,8 +490,8 @@ namespace DRAVOBEX {
                     Connection = new SqlCeConnection(ConnectionString);
                     Connection.Open();
                     // The search column comes from an editable combo box, so it is bracket-quoted
-                    // with any "]" doubled. Any SQL error, such as an unknown column, falls back
-                    // to listing every row.
+                    // with any "]" doubled. Any SQL error, such as an unknown column, is reported
+                    // and falls back to listing every row.
                     Command = new SqlCeCommand("SELECT * FROM VEHICLES_DETAILS WHERE [" + SearchComboBox.Text.Replace("]", "]]") + "] LIKE @Search", Connection);
                     Command.Parameters.AddWithValue("@Search", "%" + SearchTextBox.Text + "%");
                     Adapter = new SqlCeDataAdapter(Command);
@@ -488,7 +499,9 @@ namespace DRAVOBEX {
                     Adapter.Fill(dataSet, "VEHICLES_DETAILS");
                     ListView.DataContext = dataSet;
                     Connection.Close();
-                } catch (Exception) {
+                } catch (Exception ex) {
+                    Connection.Close();
+                    MainWindow.Msg(ex.Message);
                     LoadVehiclesDetails();
                 } finally {
                     if (Connection.State == ConnectionState.Open) {

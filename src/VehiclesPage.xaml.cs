@@ -32,8 +32,13 @@ namespace DRAVOBEX
         /// </summary>
         string SelectedValue = null;
         /// <summary>
-        /// When true, the next save updates the record named by SelectedValue instead of inserting
-        /// a new one.
+        /// The Truck_trailer value of the record that Edit loaded, which Save updates whatever row
+        /// is picked since.
+        /// </summary>
+        string EditedValue = null;
+        /// <summary>
+        /// When true, the next save updates the record named by EditedValue instead of inserting a
+        /// new one.
         /// </summary>
         bool EditVehicle = false;
 
@@ -137,14 +142,14 @@ namespace DRAVOBEX
             try
             { 
             // With no SelectedValuePath, SelectedValue is the bound DataRowView itself. When the
-            // selection is cleared, RV is null and the exception is swallowed, so the previous
-            // SelectedValue stays in place.
+            // selection is cleared, RV is null and the catch clears SelectedValue too, so Edit and
+            // Delete ask for a row.
             DataRowView RV = (DataRowView)ListView.SelectedValue;
             SelectedValue = RV.Row[0].ToString();
             }
             catch (Exception)
             {
-            
+                SelectedValue = null;
             }
             finally
             {
@@ -268,8 +273,8 @@ namespace DRAVOBEX
                 else if (EditVehicle)
                 {
                 // The row is found by its old Truck_trailer value, so the key itself can be
-                // renamed. That old value is SelectedValue, which is taken from column 0 of the
-                // selected row.
+                // renamed. That old value is EditedValue, taken from column 0 of the row that Edit
+                // loaded.
                 Command = new SqlCeCommand(""+
                 
                     "UPDATE VEHICLES SET " +
@@ -290,7 +295,7 @@ namespace DRAVOBEX
                 Command.Parameters.AddWithValue("@TKC", TKC.ToString());
                 Command.Parameters.AddWithValue("@DN", DN);
                 Command.Parameters.AddWithValue("@VC", VC);
-                Command.Parameters.AddWithValue("@SelectedValue", SelectedValue ?? "");
+                Command.Parameters.AddWithValue("@SelectedValue", EditedValue ?? "");
                 }
                 Command.ExecuteNonQuery();
 
@@ -403,6 +408,7 @@ namespace DRAVOBEX
                 // Edit mode is set only after every field has loaded, so a failed load never leads
                 // to an UPDATE.
                 EditVehicle = true;
+                EditedValue = SelectedValue;
                 
             }
             catch (Exception X)
@@ -493,9 +499,11 @@ namespace DRAVOBEX
                     Connection.Close();
 
                 }
-                catch (Exception)
+                catch (Exception X)
                 {
-                    // Any search error falls back to showing the full list, with no message.
+                    // Any search error is reported and falls back to showing the full list.
+                    Connection.Close();
+                    MainWindow.Msg(X.Message);
                     LoadVehicles();
                 }
                 finally

@@ -20,6 +20,9 @@ namespace DRAVOBEX
         static DataTable Table = null;
         string SelectedValue = null;
         bool EditVendor = false;
+        // The number of the vendor that Edit loaded, which Save updates whatever row is picked
+        // since; OldVendorName is that vendor's name.
+        string EditedValue = null;
         string OldVendorName;
 
         public VendorsPage()
@@ -80,12 +83,12 @@ namespace DRAVOBEX
             try
             {
                 // Column 0 of the VENDORS row is taken as the vendor number. When the selection is
-                // cleared, for example after a reload, the cast throws and the exception is
-                // swallowed, so SelectedValue keeps its previous value.
+                // cleared, for example after a reload, the cast throws and the catch clears
+                // SelectedValue, so Edit and Delete ask for a row.
                 System.Data.DataRowView RowSelected = (System.Data.DataRowView)ListView.SelectedValue;
                 SelectedValue = RowSelected.Row[0].ToString();
             }
-            catch (Exception) { }
+            catch (Exception) { SelectedValue = null; }
             finally { }
         }
         private void SaveButton_Click(object sender, RoutedEventArgs e)
@@ -171,15 +174,15 @@ namespace DRAVOBEX
                     Command = new SqlCeCommand("UPDATE VENDORS SET  Vendor_number=@NewNumber," +
                                                "Name=@Name, Address=@Address, Email =@Email," +
                                                "Phone_number=@PhoneNumber,Mobile_number=@MobileNumber WHERE Vendor_number=@Number", Connection);
-                    // The number is written back unchanged from the selected row, so an edit never
+                    // The number is written back unchanged from the edited row, so an edit never
                     // moves a vendor to a new number; only the other columns change.
-                    Command.Parameters.AddWithValue("@NewNumber", SelectedValue ?? "");
+                    Command.Parameters.AddWithValue("@NewNumber", EditedValue ?? "");
                     Command.Parameters.AddWithValue("@Name", VendorName);
                     Command.Parameters.AddWithValue("@Address", VendorAddress);
                     Command.Parameters.AddWithValue("@Email", VendorEmail);
                     Command.Parameters.AddWithValue("@PhoneNumber", VendorPhoneNumber);
                     Command.Parameters.AddWithValue("@MobileNumber", VendorMobileNumber);
-                    Command.Parameters.AddWithValue("@Number", SelectedValue ?? "");
+                    Command.Parameters.AddWithValue("@Number", EditedValue ?? "");
                     Command.ExecuteNonQuery();
 
                     //UPDATE RELATED DATABASE TABLES
@@ -297,6 +300,7 @@ namespace DRAVOBEX
                 // Edit mode is switched on only after every field has been read; if any read
                 // fails, the catch block leaves the page in add mode with no selection.
                 EditVendor = true;
+                EditedValue = SelectedValue;
             }
             catch (Exception msg)
             {
@@ -372,7 +376,9 @@ namespace DRAVOBEX
                 }
                 catch (Exception msg)
                 {
-                    // A failed search is not reported; the full list is shown again.
+                    // A failed search is reported and the full list is shown again.
+                    Connection.Close();
+                    MainWindow.Msg(msg.Message);
                     LoadVendors();
                 }
                 finally
