@@ -12,7 +12,7 @@ using System.Windows.Ink;
 namespace DRAVOBEX
 {
     /// <summary>
-    /// Interaction logic for HomePage.xaml
+    /// Interaction logic for MainWindow.xaml
     /// </summary>
     /// 
     public partial class MainWindow : Window
