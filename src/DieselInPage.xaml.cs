@@ -158,7 +158,7 @@ namespace DRAVOBEX
                     MainWindow.Msg("VENDOR NAME CAN NOT BE EMPTY");
                     return;
                 }
-                string Ve = VendorComboBox.Text;
+                string Vendor = VendorComboBox.Text;
 
                 if (LitresReceivedTextBox.Text == "")
                 {
@@ -171,7 +171,6 @@ namespace DRAVOBEX
                         // Text that is not a number ends the save with a message. Nothing has been
                         // written yet at this point.
                         NewLitresReceived = float.Parse(LitresReceivedTextBox.Text.ToUpper());
-                        NewLitresReceived = float.Parse(LitresReceivedTextBox.Text.ToUpper());
                     }
                     catch (Exception ex)
                     {
@@ -181,27 +180,27 @@ namespace DRAVOBEX
                 }
                 // An empty cost is stored as 0. A value that will not cast to MONEY raises an
                 // error whose text contains "Expression", which is shown as "Incorrect Cost".
-                string Co; if (CostTextBox.Text == "")
+                string Cost; if (CostTextBox.Text == "")
                 {
-                    Co = "0";
+                    Cost = "0";
                 }
                 else
                 {
-                    Co = CostTextBox.Text;
+                    Cost = CostTextBox.Text;
                 }
 
                 // With no date picked, the literal "N/D" is stored in place of a date.
-                string Da; if (DatePicker.SelectedDate == null)
+                string Date; if (DatePicker.SelectedDate == null)
                 {
-                    Da = "N/D";
+                    Date = "N/D";
                 }
                 else
                 {
-                    Da = DatePicker.Text;
+                    Date = DatePicker.Text;
                 }
 
                 float NewBal;
-                float rec, outp; //THIS IS THE LITRES RECEIVED AND OUTPUT
+                float TotalReceived, TotalOut;
 
                 //GET TOTAL LITRES REC
                 try
@@ -209,28 +208,28 @@ namespace DRAVOBEX
                     Command = new SqlCeCommand("SELECT SUM(Litres_received) From  DIESEL_IN", Connection);
                     // SUM over an empty table gives DBNull, and the parse failure is treated as
                     // zero litres. The same holds for the DIESEL_OUT sum below.
-                    rec = float.Parse(Command.ExecuteScalar().ToString());
+                    TotalReceived = float.Parse(Command.ExecuteScalar().ToString());
                 }
                 catch (Exception ex)
                 {
-                    rec = 0;
+                    TotalReceived = 0;
                 }
 
                 //GET TOTAL LITRES OUT
                 try
                 {
                     Command = new SqlCeCommand("SELECT SUM(Litres_out) From  DIESEL_OUT", Connection);
-                    outp = float.Parse(Command.ExecuteScalar().ToString());
+                    TotalOut = float.Parse(Command.ExecuteScalar().ToString());
                 }
                 catch
                 {
-                    outp = 0;
+                    TotalOut = 0;
                 }
 
                 // New balance is the stored total received plus this entry's litres minus the
                 // total issued from DIESEL_OUT. The sum is read before the insert, so this entry
                 // counts once. Example: 1000 received, 400 issued, 50 new gives 650.
-                NewBal = rec + NewLitresReceived - outp;
+                NewBal = TotalReceived + NewLitresReceived - TotalOut;
 
 
 
@@ -247,9 +246,9 @@ namespace DRAVOBEX
                     Command = new SqlCeCommand("INSERT INTO DIESEL_IN VALUES('" + MaxEntNumb
                         + "',@Vendor,'" + NewLitresReceived + "',CAST(@Cost AS MONEY),@Date,'" + NewBal +
                         "')", Connection);
-                    Command.Parameters.AddWithValue("@Vendor", Ve);
-                    Command.Parameters.AddWithValue("@Cost", "$" + Co);
-                    Command.Parameters.AddWithValue("@Date", Da);
+                    Command.Parameters.AddWithValue("@Vendor", Vendor);
+                    Command.Parameters.AddWithValue("@Cost", "$" + Cost);
+                    Command.Parameters.AddWithValue("@Date", Date);
                     Command.ExecuteNonQuery();
 
 
@@ -295,9 +294,9 @@ namespace DRAVOBEX
                     Command = new SqlCeCommand("UPDATE DIESEL_IN SET Entry_number='" + EditedValue + "',Vendor=@Vendor"
                         + ",Litres_received='" + NewLitresReceived + "', Cost=CAST(@Cost AS MONEY),Date=@Date" +
                         "  WHERE Entry_number='" + EditedValue + "'", Connection);
-                    Command.Parameters.AddWithValue("@Vendor", Ve);
-                    Command.Parameters.AddWithValue("@Cost", "$" + Co);
-                    Command.Parameters.AddWithValue("@Date", Da);
+                    Command.Parameters.AddWithValue("@Vendor", Vendor);
+                    Command.Parameters.AddWithValue("@Cost", "$" + Cost);
+                    Command.Parameters.AddWithValue("@Date", Date);
                     Command.ExecuteNonQuery();
 
 

@@ -365,8 +365,8 @@ namespace DRAVOBEX
 
         private void ReportButton_Click(object sender, RoutedEventArgs e)
         {
-            ReportPage sp = new ReportPage();
-            sp.ShowDieselOutReport();
+            ReportPage Report = new ReportPage();
+            Report.ShowDieselOutReport();
         }
 
         private void EditButton_Click(object sender, RoutedEventArgs e)

@@ -54,9 +54,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {

@@ -91,11 +91,11 @@ namespace DRAVOBEX
                 // ShowDialog blocks, so the finally below runs only after the window is closed.
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
                 // Any failure, such as a missing report file or database, is only shown as a
                 // message, and ShowDialog is then skipped.
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -123,9 +123,9 @@ namespace DRAVOBEX
 
                 Connection.Close();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -137,10 +137,11 @@ namespace DRAVOBEX
         }
 
         /// <summary>
-        /// A1 is the table whose column names fill the combo box, A2 the report data source name,
-        /// and A3 the report file name without extension. All three are kept for ShowSpecialReport.
+        /// TableName is the table whose column names fill the combo box, DataSourceName the report
+        /// data source name, and ReportName the report file name without extension. All three are
+        /// kept for ShowSpecialReport.
         /// </summary>
-        private void FillAndSet(string A1, string A2, string A3)
+        private void FillAndSet(string TableName, string DataSourceName, string ReportName)
         {
             try
             {
@@ -149,7 +150,7 @@ namespace DRAVOBEX
                 Connection = new SqlCeConnection(ConnectionString);
 
                 Command = new SqlCeCommand("SELECT COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME=@TableName", Connection);
-                Command.Parameters.AddWithValue("@TableName", A1);
+                Command.Parameters.AddWithValue("@TableName", TableName);
 
                 Adapter = new SqlCeDataAdapter(Command);
 
@@ -158,18 +159,18 @@ namespace DRAVOBEX
 
                 // The schema query returns one column, so each row adds one column name. Names are
                 // added to whatever the combo box already holds.
-                foreach (DataRow Fill in Table.Rows)
-                    foreach (DataColumn FillC in Table.Columns)
-                        ColumnComboBox.Items.Add(Fill[FillC]);
+                foreach (DataRow Row in Table.Rows)
+                    foreach (DataColumn Column in Table.Columns)
+                        ColumnComboBox.Items.Add(Row[Column]);
                 // These are stored only after the column list has loaded; if the query throws, the
                 // previous values stay.
-                MY_TABLE = A1;
-                MY_TABLE_SOURCE = A2;
-                MY_REPORT = A3;
+                MY_TABLE = TableName;
+                MY_TABLE_SOURCE = DataSourceName;
+                MY_REPORT = ReportName;
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -217,9 +218,9 @@ namespace DRAVOBEX
                 ReportViewer.RefreshReport();
                 Connection.Close();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -275,9 +276,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -315,9 +316,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -355,9 +356,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -395,9 +396,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -435,9 +436,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -475,9 +476,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -515,9 +516,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -555,9 +556,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -604,9 +605,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -644,9 +645,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -684,9 +685,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -724,9 +725,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -764,9 +765,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -804,9 +805,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -844,9 +845,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -884,9 +885,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -926,9 +927,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -966,9 +967,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -1006,9 +1007,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -1046,9 +1047,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {
@@ -1088,9 +1089,9 @@ namespace DRAVOBEX
                 foreach (DataRow Row in Table.Rows)
                     foreach (DataColumn Column in Table.Columns)
                     {
-                        int I;
-                        int O;
-                        int T;
+                        int In;
+                        int Out;
+                        int Total;
 
                         try
                         {
@@ -1099,37 +1100,37 @@ namespace DRAVOBEX
                             // int.Parse rejects, into 0.
                             Command = new SqlCeCommand("SELECT SUM(Quantity) FROM SPARE_IN WHERE Description=@Description", Connection);
                             Command.Parameters.AddWithValue("@Description", Row[Column].ToString());
-                            I = int.Parse(Command.ExecuteScalar().ToString());
+                            In = int.Parse(Command.ExecuteScalar().ToString());
                         }
                         catch (Exception e)
                         {
-                            I = 0;
+                            In = 0;
                         }
 
                         try
                         {
                             // A part that was received but never issued reaches the catch below
-                            // with O = 0, so its total equals its received quantity.
+                            // with Out = 0, so its total equals its received quantity.
                             Command = new SqlCeCommand("SELECT SUM(Quantity) FROM SPARE_OUT WHERE Description=@Description", Connection);
                             Command.Parameters.AddWithValue("@Description", Row[Column].ToString());
-                            O = int.Parse(Command.ExecuteScalar().ToString());
+                            Out = int.Parse(Command.ExecuteScalar().ToString());
                         }
                         catch (Exception e)
                         {
-                            O = 0;
+                            Out = 0;
                         }
 
                         // This is the stock on hand. For example, 12 received and 5 issued gives
                         // 7, and 3 received and 5 issued gives -2, which is stored as it is.
-                        T = I - O;
+                        Total = In - Out;
 
                         // No column names are given, so SPARE_SUMMARY's columns must be in the
                         // order description, in, out, total.
                         Command = new SqlCeCommand("INSERT INTO SPARE_SUMMARY VALUES(@Description,@In,@Out,@Total)", Connection);
                         Command.Parameters.AddWithValue("@Description", Row[Column].ToString());
-                        Command.Parameters.AddWithValue("@In", I.ToString());
-                        Command.Parameters.AddWithValue("@Out", O.ToString());
-                        Command.Parameters.AddWithValue("@Total", T.ToString());
+                        Command.Parameters.AddWithValue("@In", In.ToString());
+                        Command.Parameters.AddWithValue("@Out", Out.ToString());
+                        Command.Parameters.AddWithValue("@Total", Total.ToString());
                         Command.ExecuteNonQuery();
                     }
 
@@ -1157,9 +1158,9 @@ namespace DRAVOBEX
 
                 this.ShowDialog();
             }
-            catch (Exception VueException)
+            catch (Exception ex)
             {
-                MainWindow.Msg(VueException.Message);
+                MainWindow.Msg(ex.Message);
             }
             finally
             {

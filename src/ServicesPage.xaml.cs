@@ -58,12 +58,12 @@ namespace DRAVOBEX
                 Connection = new SqlCeConnection(ConnectionString);
                 Connection.Open();
                 Command = new SqlCeCommand("SELECT * FROM SERVICES", Connection);
-                DataSet Servicess = new DataSet();
+                DataSet Services = new DataSet();
                 Adapter = new SqlCeDataAdapter(Command);
-                Adapter.Fill(Servicess, "SERVICES");
+                Adapter.Fill(Services, "SERVICES");
                 // The ListView binds its ItemsSource to the "SERVICES" table of this DataSet, so
                 // the table name passed to Fill must stay "SERVICES".
-                ListView.DataContext = Servicess;
+                ListView.DataContext = Services;
                 Connection.Close();
             }
             catch (Exception ex)
@@ -379,8 +379,8 @@ namespace DRAVOBEX
 
         private void ReportButton_Click(object sender, RoutedEventArgs e)
         {
-            ReportPage  ReportPage_ = new ReportPage();
-            ReportPage_.ShowServicesReport();
+            ReportPage Report = new ReportPage();
+            Report.ShowServicesReport();
         }
 
         private void EditButton_Click(object sender, RoutedEventArgs e)

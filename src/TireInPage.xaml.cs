@@ -106,7 +106,7 @@ namespace DRAVOBEX
         //SAVE FUNCTION
         private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
-            int InSerialNumber; Exception x;
+            int InSerialNumber;
             string InDate, InDescription, InBrand, InCondition;
             int InQuantity, InBalanceTireNew, InBalanceTireRetread, InBalanceTireNewIn,InBalanceTireNewOut,InBalanceTireRetreadIn,InBalanceTireRetreadOut;
 
@@ -123,9 +123,8 @@ namespace DRAVOBEX
                     InSerialNumber = int.Parse(Command.ExecuteScalar().ToString());
                     InSerialNumber = InSerialNumber + 1;
                 }
-                catch (Exception f)
+                catch (Exception)
                 {
-                    x = f;
                     InSerialNumber = 1;
                 }
              
@@ -184,9 +183,8 @@ namespace DRAVOBEX
                         InQuantity = int.Parse(QuantityTextBox.Text);
                         NewQuantity = int.Parse(QuantityTextBox.Text);
                     }
-                    catch (Exception e1) 
+                    catch (Exception)
                     {
-                        x = e1;
                         MainWindow.Msg("ONLY NUMERIC VALUES ARE ALLOWED IN QUANTITY");
                         return;
                     }
@@ -231,9 +229,8 @@ namespace DRAVOBEX
                     {
                         InBalanceTireNew = int.Parse(Command.ExecuteScalar().ToString());
                     }
-                    catch (Exception g1)
+                    catch (Exception)
                     {
-                        x = g1;
                         InBalanceTireNew = 0;
                     }
                    
@@ -273,9 +270,8 @@ namespace DRAVOBEX
                     {
                         InBalanceTireRetread = int.Parse(Command.ExecuteScalar().ToString());
                     }
-                    catch (Exception r1)
+                    catch (Exception)
                     {
-                        x = r1;
                         InBalanceTireRetread = 0;
                     }
                    
@@ -422,9 +418,8 @@ namespace DRAVOBEX
                 EditTireIn = false;
                 SelectedValue = null;
             }
-            catch (Exception ey)
+            catch (Exception ex)
             {
-                x = ey;
                 // On failure the edit mode is kept so the user can correct the fields and save
                 // again; a failed insert also drops the selection.
                 if (EditTireIn == true)
@@ -436,7 +431,7 @@ namespace DRAVOBEX
                     EditTireIn = false;
                     SelectedValue = null;
                 }
-                MainWindow.Msg(x.Message);
+                MainWindow.Msg(ex.Message);
             
             }
             finally
@@ -451,8 +446,8 @@ namespace DRAVOBEX
         //REPORT BUTTON
         private void ReportButton_Click(object sender, RoutedEventArgs e)
         {
-            ReportPage crystalReport = new ReportPage();
-            crystalReport.ShowTireInReport();
+            ReportPage Report = new ReportPage();
+            Report.ShowTireInReport();
             
         }
 

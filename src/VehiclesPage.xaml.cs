@@ -171,63 +171,63 @@ namespace DRAVOBEX
                     return;
                 }
 
-                string TA = TruckAndTrailerTextBox.Text;
-                string CTR;
-                string CTL;
-                string TT;
-                string VC;
-                string DN;
+                string TruckAndTrailer = TruckAndTrailerTextBox.Text;
+                string ChassisNumberTrailer;
+                string ChassisNumberTruck;
+                string VehicleType;
+                string VehicleCategory;
+                string DriverName;
 
                 // Empty optional fields are saved as "N/D" rather than as empty strings.
                 if (ChassisNumberTruckTextBox.Text == "")
                 {
-                    CTL = "N/D"; 
+                    ChassisNumberTruck = "N/D"; 
                 }
                 else
                 { 
-                  CTL = ChassisNumberTruckTextBox.Text; 
+                  ChassisNumberTruck = ChassisNumberTruckTextBox.Text; 
                 }
 
                 if (ChassisNumberTrailerTextBox.Text == "")
                 {
-                    CTR = "N/D";
+                    ChassisNumberTrailer = "N/D";
                 }
                 else
                 { 
-                 CTR = ChassisNumberTrailerTextBox.Text;
+                 ChassisNumberTrailer = ChassisNumberTrailerTextBox.Text;
                 }
 
                 if (VehicleTypeComboBox.Text == "")
                 {
-                    TT = "N/D";
+                    VehicleType = "N/D";
                 }
                 else
                 { 
-                TT = VehicleTypeComboBox.Text;
+                VehicleType = VehicleTypeComboBox.Text;
                 }
 
                 if (VehicleCategoryComboBox.Text == "")
                 {
-                    VC = "N/D";
+                    VehicleCategory = "N/D";
                 }
                 else
                 { 
-                VC = VehicleCategoryComboBox.Text;
+                VehicleCategory = VehicleCategoryComboBox.Text;
                 }
 
-                float TKC;
+                float TankCapacity;
 
                 // An empty capacity is saved as 0. Text that does not parse cancels the whole
                 // save, and nothing is written.
                 if (TankCapacityTextBox.Text == "")
                 {
-                    TKC = 0;
+                    TankCapacity = 0;
                 }
                 else
                 {
                     try
                     {
-                        TKC = float.Parse(TankCapacityTextBox.Text);
+                        TankCapacity = float.Parse(TankCapacityTextBox.Text);
                     }
                     catch (Exception)
                     {
@@ -239,11 +239,11 @@ namespace DRAVOBEX
 
                 if (DriverNameComboBox.Text == "")
                 {
-                    DN = "N/D";
+                    DriverName = "N/D";
                 }
                 else
                 { 
-                 DN = DriverNameComboBox.Text;
+                 DriverName = DriverNameComboBox.Text;
                 }
                 
 
@@ -260,15 +260,15 @@ namespace DRAVOBEX
                     // Vehicle_category, Tank_capacity, Driver_name. CTL carries the truck chassis
                     // number and CTR the trailer one.
                     Command = new SqlCeCommand("INSERT INTO VEHICLES VALUES(@TA,@CTL,@CTR,@TT,@VC,@TKC,@DN)", Connection); 
-                    Command.Parameters.AddWithValue("@TA", TA);
-                    Command.Parameters.AddWithValue("@CTL", CTL);
-                    Command.Parameters.AddWithValue("@CTR", CTR);
-                    Command.Parameters.AddWithValue("@TT", TT);
-                    Command.Parameters.AddWithValue("@VC", VC);
+                    Command.Parameters.AddWithValue("@TA", TruckAndTrailer);
+                    Command.Parameters.AddWithValue("@CTL", ChassisNumberTruck);
+                    Command.Parameters.AddWithValue("@CTR", ChassisNumberTrailer);
+                    Command.Parameters.AddWithValue("@TT", VehicleType);
+                    Command.Parameters.AddWithValue("@VC", VehicleCategory);
                     // The capacity is stored as text. An empty box gives "0", and "12.5" is parsed
                     // to 12.5 and written back as "12.5".
-                    Command.Parameters.AddWithValue("@TKC", TKC.ToString());
-                    Command.Parameters.AddWithValue("@DN", DN);
+                    Command.Parameters.AddWithValue("@TKC", TankCapacity.ToString());
+                    Command.Parameters.AddWithValue("@DN", DriverName);
                 }
                 else if (EditVehicle)
                 {
@@ -288,13 +288,13 @@ namespace DRAVOBEX
                     " WHERE Truck_trailer=@SelectedValue "
                 
                 , Connection); 
-                Command.Parameters.AddWithValue("@TA", TA);
-                Command.Parameters.AddWithValue("@CTL", CTL);
-                Command.Parameters.AddWithValue("@CTR", CTR);
-                Command.Parameters.AddWithValue("@TT", TT);
-                Command.Parameters.AddWithValue("@TKC", TKC.ToString());
-                Command.Parameters.AddWithValue("@DN", DN);
-                Command.Parameters.AddWithValue("@VC", VC);
+                Command.Parameters.AddWithValue("@TA", TruckAndTrailer);
+                Command.Parameters.AddWithValue("@CTL", ChassisNumberTruck);
+                Command.Parameters.AddWithValue("@CTR", ChassisNumberTrailer);
+                Command.Parameters.AddWithValue("@TT", VehicleType);
+                Command.Parameters.AddWithValue("@TKC", TankCapacity.ToString());
+                Command.Parameters.AddWithValue("@DN", DriverName);
+                Command.Parameters.AddWithValue("@VC", VehicleCategory);
                 Command.Parameters.AddWithValue("@SelectedValue", EditedValue ?? "");
                 }
                 Command.ExecuteNonQuery();
