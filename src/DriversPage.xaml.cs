@@ -32,7 +32,7 @@ namespace DRAVOBEX
         /// This is a relative path, so it resolves against the current working directory. The photo
         /// loaders instead build an absolute path from the application folder.
         /// </summary>
-        private const string FolderFilesAndPathsDatabase = "Data\\DataBases\\Photos\\";
+        private const string PhotosFolder = "Data\\DataBases\\Photos\\";
 
         /// <summary>
         /// These names are joined straight into the SQL by the search, so they must match the
@@ -276,19 +276,19 @@ namespace DRAVOBEX
                         // one is deleted. If these two steps are swapped, the photo is lost.
                         if (NewPhotoWasSpecified == false)
                         {
-                            if (File.Exists(FolderFilesAndPathsDatabase + EditedValue + ".jpg"))
+                            if (File.Exists(PhotosFolder + EditedValue + ".jpg"))
                             {
-                                File.Copy(FolderFilesAndPathsDatabase + EditedValue + ".jpg", FolderFilesAndPathsDatabase + DriverLicenceNumber + ".jpg", true);
+                                File.Copy(PhotosFolder + EditedValue + ".jpg", PhotosFolder + DriverLicenceNumber + ".jpg", true);
                             }
                             // File.Delete does not throw when the file is missing, so a driver
                             // with no photo file passes through this step.
-                            File.Delete(FolderFilesAndPathsDatabase + EditedValue + ".jpg");
+                            File.Delete(PhotosFolder + EditedValue + ".jpg");
                         }
                         else
                         {
                             // A new photo already sits under the new name, so the old file is
                             // simply dropped.
-                            File.Delete(FolderFilesAndPathsDatabase + EditedValue + ".jpg");
+                            File.Delete(PhotosFolder + EditedValue + ".jpg");
                         }
                     }
 
@@ -487,7 +487,7 @@ namespace DRAVOBEX
                     {
                         Command = new SqlCeCommand("SELECT PhotoName FROM DRIVERS WHERE Licence_number=@LicenceNumber", Connection);
                         Command.Parameters.AddWithValue("@LicenceNumber", SelectedValue);
-                      File.Delete(FolderFilesAndPathsDatabase + Command.ExecuteScalar().ToString());
+                      File.Delete(PhotosFolder + Command.ExecuteScalar().ToString());
                     }
                     catch (Exception)
                     { }
@@ -638,7 +638,7 @@ namespace DRAVOBEX
                     // This overwrites any existing file with the same name. A copy error stops
                     // the save, so no row names a photo that is not there and no old photo is
                     // deleted.
-                    File.Copy(DriverPhotoDialog.FileName, FolderFilesAndPathsDatabase + DriverPhotoFileNameToDataBase, true);
+                    File.Copy(DriverPhotoDialog.FileName, PhotosFolder + DriverPhotoFileNameToDataBase, true);
                 }
             }
             catch (Exception)
@@ -659,7 +659,7 @@ namespace DRAVOBEX
                 bmp.BeginInit();
                 bmp.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                 bmp.CacheOption = BitmapCacheOption.OnLoad;
-                bmp.UriSource = new Uri(GetApplicationFolder() + "\\" + FolderFilesAndPathsDatabase + DriverPhotoFileName);
+                bmp.UriSource = new Uri(GetApplicationFolder() + "\\" + PhotosFolder + DriverPhotoFileName);
                 bmp.DecodePixelWidth = 200;
                 bmp.EndInit();
                 DriverPhoto.Source = bmp;
@@ -795,7 +795,7 @@ namespace DRAVOBEX
                     bmp.BeginInit();
                     bmp.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                     bmp.CacheOption = BitmapCacheOption.OnLoad;
-                    bmp.UriSource = new Uri(GetApplicationFolder() + "\\" + FolderFilesAndPathsDatabase + DriverPhotoFileNameFromDataBase);
+                    bmp.UriSource = new Uri(GetApplicationFolder() + "\\" + PhotosFolder + DriverPhotoFileNameFromDataBase);
                     bmp.DecodePixelWidth = 200;
                     bmp.EndInit();
                     ShowPageClass.DriverDriverPhoto.Source = bmp;

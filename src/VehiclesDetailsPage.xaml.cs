@@ -670,7 +670,7 @@ namespace DRAVOBEX {
                 // or overwritten later.
                 bitmap.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                 bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                bitmap.UriSource = new Uri(GetApplicationFolder() + "\\Data\\DataBases\\Photos\\" + DocumentName);
+                bitmap.UriSource = new Uri(GetApplicationFolder() + "\\" + PhotosFolder + DocumentName);
                 // Decoding at a width of 780 pixels caps memory use for large scans, and the
                 // height scales to keep the aspect ratio.
                 bitmap.DecodePixelWidth = 780;
