@@ -79,7 +79,7 @@ namespace DRAVOBEX
                 string StoredPassword = Command.ExecuteScalar().ToString();
                 Command=new SqlCeCommand("SELECT USER_NAME FROM  PASSWORDS WHERE USER_NAME=@UserName AND PASSWORD=@Password",Connection);
                 Command.Parameters.AddWithValue("@UserName", UserNameComboBox.Text.Trim());
-                Command.Parameters.AddWithValue("@Password", HashPassword(PassWordTextBox.Password, StoredPassword.Split(':')[0]));
+                Command.Parameters.AddWithValue("@Password", HashPassword(PassWordTextBox.Password.Trim(), StoredPassword.Split(':')[0]));
                 UserName=Command.ExecuteScalar().ToString();
                 if (UserName!=null) {
                     if (UserNameComboBox.Text=="jsmith") {
